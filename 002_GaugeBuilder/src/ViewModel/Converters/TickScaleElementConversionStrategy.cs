@@ -1,0 +1,171 @@
+namespace GaugeBuilder.ViewModel.Converters
+{
+    using System;
+    using System.Xml.Linq;
+    using Core.Utils;
+    using MainWindow;
+    using ViewModel.Components;
+
+    internal sealed class TickScaleElementConversionStrategy : ElementConversionStrategyBase
+    {
+        /// <summary>
+        /// Initializes a new instance of this class.
+        /// </summary>
+        /// <param name="Element">The original element.</param>
+        public TickScaleElementConversionStrategy(XElement Element)
+            : base(Element)
+        {
+        }
+
+        /// <summary>
+        /// Sets the restoration flag for the whole conversion, children included. If anything below
+        /// throws, the flag stays true because there is no try/finally.
+        /// </summary>
+        public override ComponentViewModelBase Convert(WorkingDir workingDir)
+        {
+            //NOTE -- WORKAROUND!
+            MainWindowViewModel.IsOnRestoration = true;
+
+            XAttribute idAttr = Element.Attribute("id");
+            // A missing id becomes -1. Unlike the font flags, the hide flags go through
+            // Convert.ToBoolean, so "True" and "true" both work and any other text throws.
+            int id = idAttr != null ? System.Convert.ToInt32(idAttr.Value) : -1;
+
+            XAttribute nameAttr = Element.Attribute("name");
+            string name = nameAttr != null ? nameAttr.Value : "Scale";
+
+            XAttribute hideTicksAttr = Element.Attribute("hideticks");
+            bool hideTicks = hideTicksAttr != null ? System.Convert.ToBoolean(hideTicksAttr.Value) : false;
+
+            XAttribute hideValueAttr = Element.Attribute("hidevalue");
+            bool hideValue = hideValueAttr != null ? System.Convert.ToBoolean(hideValueAttr.Value) : false;
+
+            //-- Load Font --//
+            bool fontIsDefault = false;
+            string fontName = "Arial";
+            double fontSize = 12;
+            string fontColor = "#000000";
+            bool fontBold = false;
+            bool fontItalic = false;
+            bool fontUnderline = false;
+
+            // The "font" element takes precedence. "tickscalefont" is read only when "font" is
+            // absent.
+            XElement fontElement = Element.Element("font");
+            if (fontElement == null)
+            {
+                fontElement = Element.Element("tickscalefont");
+            }
+
+            if (fontElement != null)
+            {
+                var fontDefaultAttr = fontElement.Attribute("default");
+                fontIsDefault = fontDefaultAttr != null ? System.Convert.ToBoolean(fontDefaultAttr.Value) : false;
+
+                var fontNameAttribute = fontElement.Attribute("name");
+                fontName = fontNameAttribute != null ? fontNameAttribute.Value : "Arial";
+
+                var fontSizeAttribute = fontElement.Attribute("size");
+                fontSize = fontSizeAttribute != null ? System.Convert.ToDouble(fontSizeAttribute.Value) : 12;
+
+                var fontColorAttribute = fontElement.Attribute("color");
+                fontColor = fontColorAttribute != null ? fontColorAttribute.Value : "#000000";
+                // Colors without a leading "#" are treated as legacy numeric color codes and
+                // converted to HTML form.
+                if (!fontColor.StartsWith("#"))
+                {
+                    fontColor = DelphiColorToHexColor(fontColor);
+                }
+
+                var fontBoldAttribute = fontElement.Attribute("bold");
+                fontBold = fontBoldAttribute != null ? fontBoldAttribute.Value == "true" : false;
+
+                var fontItalicAttribute = fontElement.Attribute("italic");
+                fontItalic = fontItalicAttribute != null ? fontItalicAttribute.Value == "true" : false;
+
+                var fontUnderlineAttribute = fontElement.Attribute("underline");
+                fontUnderline = fontUnderlineAttribute != null ? fontUnderlineAttribute.Value == "true" : false;
+            }
+
+            //-- Load NumberFormat --//
+            Core.Utils.StringFormat.FormatDefinition format = null;
+            // The number format stays null unless both "tickscaleformat" and its inner "format"
+            // element exist.
+            XElement formatElement = Element.Element("tickscaleformat");
+            if (formatElement != null)
+            {
+                XElement subFormatElement = formatElement.Element("format");
+                if (subFormatElement != null)
+                {
+                    format = new Core.Utils.StringFormat.FormatDefinition();
+                    format.LoadXml(subFormatElement);
+                }
+            }
+
+            TickScaleComponentViewModel _ret = FactorySelector.SelectFactory().BuildTickScale() as TickScaleComponentViewModel;
+            _ret.Model.ID = id;
+            _ret.Model.Name = name;
+            _ret.Model.HideTicks = hideTicks;
+            _ret.Model.HideValue = hideValue;
+
+            _ret.Model.FontIsDefault = fontIsDefault;
+            _ret.Model.FontName = fontName;
+            _ret.Model.FontSize = fontSize;
+            _ret.Model.FontColor = fontColor;
+            _ret.Model.FontBold = fontBold;
+            _ret.Model.FontItalic = fontItalic;
+            _ret.Model.FontUnderline = fontUnderline;
+
+            _ret.Model.NumberFormatDefinition = format;
+
+            ViewModelWithBounds.SetBoundsOn(_ret, GetBoundsFromElement(Element));
+
+            // convert children
+            ConverterHelper.ConvertXmlAndReplaceParts(workingDir, Element.Elements(), _ret);
+
+            _ret.DeriveAndSetPrettyName();
+            MainWindowViewModel.IsOnRestoration = false;
+            return _ret;
+        }
+
+        /// <summary>
+        /// Returns the string representation of a delphi color as hex value
+        /// </summary>
+        private string DelphiColorToHexColor(string stringDelphiColor)
+        {
+            System.Drawing.Color color = System.Drawing.Color.Transparent;
+            uint delphiColor;
+            if (!uint.TryParse(stringDelphiColor, out delphiColor))
+            {
+                return System.Drawing.ColorTranslator.ToHtml(color);
+            }
+
+            // This is the top byte, not a reversed value. For example, 0x80000005 gives 0x80.
+            uint reversed = (delphiColor >> 24) & 0xFF;
+
+            switch (reversed)
+            {
+                case 0x01:
+                case 0xFF:
+                    //-- We ignore everything with not enough color information, show it as transparent --//
+                    color = System.Drawing.Color.Transparent;
+                    break;
+                case 0x80:
+                    // With a top byte of 0x80, the low 24 bits are cast directly to KnownColor.
+                    color = System.Drawing.Color.FromKnownColor((System.Drawing.KnownColor)(delphiColor & 0xFFFFFF));
+                    break;
+                default:
+                    // Red sits in the lowest byte. For example, 255 (0x0000FF) gives red 255,
+                    // which is "Red" through ToHtml, and 0x00FF0000 gives blue.
+                    int red = (int)(delphiColor & 0xFF),
+                        green = (int)((delphiColor >> 8) & 0xFF),
+                        blue = (int)((delphiColor >> 16) & 0xFF);
+
+                    color = System.Drawing.Color.FromArgb(red, green, blue);
+                    break;
+            }
+
+            return System.Drawing.ColorTranslator.ToHtml(color);
+        }
+    }
+}
