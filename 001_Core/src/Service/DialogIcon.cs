@@ -1,0 +1,13 @@
+namespace Core.Service {
+	public enum DialogIcon {
+		Asterisk,
+		Error,
+		Exclamation,
+		Hand,
+		Information,
+		None,
+		Question,
+		Stop,
+		Warning
+	}
+}

@@ -1,0 +1,9 @@
+namespace Core.Service {
+	public enum DialogResult {
+		None,
+		OK,
+		Cancel,
+		Yes,
+		No
+	}
+}
