@@ -552,7 +552,6 @@ namespace GaugeBuilder
                                                              DialogIcon.Exclamation);
                 if (result == DialogResult.Yes)
                 {
-                    MainWindow.SavingEvent.Reset();
                     if (CabFilename != NewGaugeFilename)
                     {
                         SaveGaugeCommand.Execute(CabFilename);
@@ -777,6 +776,7 @@ namespace GaugeBuilder
 
                                         MainWindow.SavingEvent.Set();
                                     };
+                                MainWindow.SavingEvent.Reset();
                                 SaveFileAsHelper.SaveFileAs(filename,
                                                             GaugeViewModel,
                                                             saveFileCompleted);

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using CabLib;
 using GaugeBuilder.ViewModel.Components;
 using GaugeBuilder.ViewModel.Converters;
-using GaugeBuilder.ViewModel.Helpers;
 
 namespace GaugeBuilder.Helpers
 {

@@ -7,7 +7,7 @@ using System.Xml.Linq;
 using CabLib;
 using GaugeBuilder.Model.Components.Pre2014;
 using GaugeBuilder.ViewModel.Components;
-using GaugeBuilder.ViewModel.Helpers;
+using Core.Utils;
 
 namespace GaugeBuilder.Helpers
 {

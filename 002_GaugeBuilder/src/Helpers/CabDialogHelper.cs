@@ -8,8 +8,9 @@ namespace GaugeBuilder.Helpers
         /// <summary>
         /// Offers "All files" and CAB filters; the last argument selects the initial filter.
         /// </summary>
-        public static bool OpenDialog(string InitialDirectory, ref string Filename)
+        public static bool OpenDialog(string InitialDirectory, out string Filename)
         {
+            Filename = "";
             return ServiceLocator.UIService.OpenDialog("Open file",
             InitialDirectory,
             ref Filename,
@@ -19,8 +20,9 @@ namespace GaugeBuilder.Helpers
             1);
         }
 
-        public static bool SaveDialog(string InitialDirectory, ref string Filename)
+        public static bool SaveDialog(string InitialDirectory, out string Filename)
         {
+            Filename = "";
             return ServiceLocator.UIService.SaveDialog("Save files as...",
             InitialDirectory,
             ref Filename,

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using Core.Utils;
-using GaugeBuilder.Helpers.Import;
 using GaugeBuilder.ViewModel.Components;
 
 namespace GaugeBuilder.Helpers

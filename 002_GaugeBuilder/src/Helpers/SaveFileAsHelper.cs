@@ -1,6 +1,5 @@
 using System;
 using Core.Utils;
-using GaugeBuilder.Helpers.Import;
 using GaugeBuilder.ViewModel.Components;
 
 namespace GaugeBuilder.Helpers

@@ -4,7 +4,7 @@ namespace NumberFormatEditor.View
     using System.Windows.Controls;
     using System.Windows.Input;
 
-    using NumberFormatEditor.ViewModel.NumberFormatSelectorViewModel;
+    using static NumberFormatEditor.ViewModel.NumberFormatSelectorViewModel;
 
     /// <summary>
     /// Interaction logic for NumberFormatDefinePart.xaml

@@ -96,7 +96,7 @@ namespace Core.Utils.StringFormat
             TimeUnit u = TimeUnit.Hours;
             // Other units start from whole hours and carry the remainder down. 3725.5 s shown as
             // ms gives "1:02:05.500".
-            double t = NumberInSourceDays * timeUnitConvertToDays[(int)u];
+            double t = Math.Abs(NumberInSourceDays) * timeUnitConvertToDays[(int)u];
             int intValue;
 
             do
@@ -152,8 +152,7 @@ namespace Core.Utils.StringFormat
             }
             while (u <= DisplayTimeUnit); // either process next, or stop here
 
-            // Digits are built from the signed value; the sign prefix is for whatever the loop
-            // produced.
+            // The digits are built from the magnitude, and the sign goes in front.
             if (IsNegative) return NfI.NegativeSign + b;
             else return b.ToString();
             

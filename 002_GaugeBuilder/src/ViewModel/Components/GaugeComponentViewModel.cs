@@ -215,9 +215,8 @@ namespace GaugeBuilder.ViewModel.Components
             string message ="" + Model.Title + " is smaller than this " + partAdded.PrettyName.ToLowerInvariant() +
                             ".\n\nIncrease gauge size enough to contain the " + partAdded.PrettyName.ToLowerInvariant() +
                             "?";
-            // Only DialogResult.Yes counts as consent, even though the dialog shows OkCancel
-            // buttons.
-            return ServiceLocator.UIService.ShowDialog(title, message, DialogButton.OkCancel, DialogIcon.Question) == DialogResult.Yes;
+            // OK is the consent.
+            return ServiceLocator.UIService.ShowDialog(title, message, DialogButton.OkCancel, DialogIcon.Question) == DialogResult.OK;
         }
 
         // hook for model property changed

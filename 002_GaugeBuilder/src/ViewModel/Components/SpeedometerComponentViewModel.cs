@@ -171,9 +171,7 @@ namespace GaugeBuilder.ViewModel.Components
                 }
 
                 _sliderPosition = value;
-                // The name raised here is lower-case, so it does not match the SliderPosition
-                // property.
-                RaisePropertyChanged("sliderPosition");
+                RaisePropertyChanged("SliderPosition");
             }
         }
 

@@ -1,4 +1,3 @@
-using GaugeBuilder.Util;
 using Core.Utils;
 
 namespace GaugeBuilder.ViewModel.Components

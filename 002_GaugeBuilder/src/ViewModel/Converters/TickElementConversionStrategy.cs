@@ -2,7 +2,7 @@ namespace GaugeBuilder.ViewModel.Converters
 {
     using System.Xml.Linq;
     using Core.Utils;
-    using MainWindow;
+    using static GaugeBuilder.MainWindow;
     using ViewModel.Components;
 
     /// <summary>

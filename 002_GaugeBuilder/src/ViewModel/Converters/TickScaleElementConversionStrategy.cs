@@ -3,7 +3,7 @@ namespace GaugeBuilder.ViewModel.Converters
     using System;
     using System.Xml.Linq;
     using Core.Utils;
-    using MainWindow;
+    using static GaugeBuilder.MainWindow;
     using ViewModel.Components;
 
     internal sealed class TickScaleElementConversionStrategy : ElementConversionStrategyBase

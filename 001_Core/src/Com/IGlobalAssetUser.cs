@@ -1,0 +1,5 @@
+namespace Core.Com {
+  public interface IGlobalAssetUser {
+    IGlobalAssets GlobalAssets { get; set; }
+  }
+}

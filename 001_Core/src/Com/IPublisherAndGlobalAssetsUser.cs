@@ -1,0 +1,4 @@
+namespace Core.Com {
+  public interface IPublisherAndGlobalAssetsUser : IPublisherUser, IGlobalAssetUser {
+  }
+}

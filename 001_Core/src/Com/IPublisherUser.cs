@@ -1,0 +1,5 @@
+namespace Core.Com {
+  public interface IPublisherUser {
+    IPublisher Publisher { get; set; }
+  }
+}

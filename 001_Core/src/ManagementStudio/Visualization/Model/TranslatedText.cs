@@ -1,0 +1,5 @@
+namespace Core.ManagementStudio.Visualization.Model {
+  public class TranslatedText {
+    public string Text { get; set; }
+  }
+}

@@ -1,0 +1,5 @@
+namespace Core.ManagementStudio.Visualization.ViewModel {
+  public interface IGetCategory {
+    CategoryViewModel Category { get; }
+  }
+}

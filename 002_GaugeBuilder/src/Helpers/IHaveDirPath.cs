@@ -1,0 +1,7 @@
+namespace GaugeBuilder.Helpers
+{
+    public interface IHaveDirPath
+    {
+        string DirPath { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace GaugeBuilder.Helpers
+{
+    public enum StoryboardState
+    {
+        Stopped,
+        Started,
+        Paused
+    }
+}

@@ -1,0 +1,11 @@
+namespace GaugeBuilder.Services
+{
+    using System.Runtime.Serialization;
+
+    [DataContract]
+    public enum ExceptionLevel
+    {
+        [EnumMember]
+        Error
+    }
+}

@@ -1,0 +1,6 @@
+namespace NumberFormatEditorExample
+{
+    public partial class App : System.Windows.Application
+    {
+    }
+}

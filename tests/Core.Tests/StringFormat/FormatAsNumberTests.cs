@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using Core.Utils.StringFormat;
+using Xunit;
+
+namespace Core.Tests.StringFormat
+{
+    public class FormatAsNumberTests
+    {
+        private static FormatAsNumber Format(string formatString)
+        {
+            return new FormatAsNumber(CultureInfo.InvariantCulture) { FormatString = formatString };
+        }
+
+        [Theory]
+        [InlineData("Standard", 1234.567, "1,234.57")]
+        [InlineData("standard", -0.5, "-0.50")]
+        [InlineData("", 1234.5, "1,234.50")]
+        [InlineData("General number", 1234.5, "1234.5")]
+        [InlineData("Percent", 0.1234, "12.34%")]
+        [InlineData("Currency", 1234.5, "\u00a41,234.50")]
+        public void NamedFormats(string formatString, double value, string expected)
+        {
+            Assert.Equal(expected, Format(formatString).FormatNumber(value));
+        }
+
+        [Theory]
+        [InlineData("#,##0", 1234567.0, "1,234,567")]
+        [InlineData("000", 7.0, "007")]
+        [InlineData("0.0#", 1.234, "1.23")]
+        [InlineData("0.0#", 1.5, "1.5")]
+        [InlineData("#,##0,.", 1234567.0, "1,235")]
+        [InlineData("0,,.0", 1234567.0, "1.2")]
+        [InlineData("0.0%", 0.256, "25.6%")]
+        [InlineData("0\\%", 5.0, "5%")]
+        [InlineData("\"EUR \"0.00\" net\"", 5.0, "EUR 5.00 net")]
+        [InlineData("'it''s '0", 3.0, "it's 3")]
+        public void CustomPatterns(string formatString, double value, string expected)
+        {
+            Assert.Equal(expected, Format(formatString).FormatNumber(value));
+        }
+
+        [Theory]
+        [InlineData(1234.0, "1,234")]
+        [InlineData(-1234.0, "(1,234)")]
+        [InlineData(0.0, "zero")]
+        [InlineData(null, "n/a")]
+        public void EachSectionFormatsItsValues(double? value, string expected)
+        {
+            Assert.Equal(expected, Format("#,##0;\"(\"#,##0\")\";\"zero\";n/a").FormatNumber(value));
+        }
+
+        [Theory]
+        [InlineData(-1.25, "-1.3")]
+        [InlineData(0.0, "0.0")]
+        [InlineData(null, "")]
+        public void MissingSectionsFallBack(double? value, string expected)
+        {
+            Assert.Equal(expected, Format("0.0").FormatNumber(value));
+        }
+
+        [Theory]
+        [InlineData("0;0;0;0;0")]
+        [InlineData("\"abc")]
+        [InlineData("0.0.0")]
+        public void MalformedPatternThrowsFormatException(string formatString)
+        {
+            Assert.Throws<FormatException>(() => Format(formatString).FormatNumber(1));
+        }
+
+        [Fact]
+        public void SettingSectionsRewritesFormatString()
+        {
+            var format = Format("\"a;b\"0;(0);\"zero\"");
+            var changes = new List<string>();
+            format.PropertyChanged += (s, e) => changes.Add(e.PropertyName);
+
+            Assert.Equal("\"a;b\"0", format[0]);
+            Assert.Equal(FormatAsNumber.NumberFormatType.Special, format.FormatType);
+            format[1] = string.Empty;
+            Assert.Equal("\"a;b\"0;;\"zero\"", format.FormatString);
+            format[2] = null;
+            format[0] = string.Empty;
+            Assert.Equal(string.Empty, format.FormatString);
+            Assert.Equal(new[] { "FormatString", "FormatString", "FormatString" }, changes);
+        }
+
+        [Fact]
+        public void EditableCopyWritesOutNamedFormat()
+        {
+            var standard = Format("Standard");
+
+            var plain = new FormatAsNumber(standard, false);
+            var editable = new FormatAsNumber(standard, true);
+
+            Assert.Equal("Standard", plain.FormatString);
+            Assert.Equal("#,##0.00", editable[0]);
+            Assert.Equal(standard.FormatNumber(-1234.5), editable.FormatNumber(-1234.5));
+        }
+    }
+}
