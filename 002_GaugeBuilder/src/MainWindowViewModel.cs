@@ -853,8 +853,8 @@ namespace GaugeBuilder
                             {
                                 GaugeViewModel = gauge as ViewModelWithParts;
                                 ChangesMade = false;
+                                CabFilename = filename;
                             }
-                            CabFilename = filename;
                         }
                         catch (FileNotFoundException fnfe)
                         {

@@ -231,6 +231,13 @@ namespace GaugeBuilder.ViewModel.Components
                         // update pretty name
                         DeriveAndSetPrettyName();
                         break;
+                    case "MarginBoundsLeft":
+                    case "MarginBoundsTop":
+                    case "MarginBoundsRight":
+                    case "MarginBoundsBottom":
+                        // MarginBounds is built from the four margins
+                        RaisePropertyChanged("MarginBounds");
+                        break;
                 }
             }
         }

@@ -202,7 +202,7 @@ namespace GaugeBuilder.ViewModel.Converters
                 fontName = nameAttr != null ? nameAttr.Value : "Arial";
                 
                 var sizeAttr = fontElement.Attribute("size");
-                fontSize = sizeAttr != null ? System.Convert.ToDouble(sizeAttr.Value) : 12;
+                fontSize = sizeAttr != null ? System.Convert.ToDouble(sizeAttr.Value, System.Globalization.CultureInfo.InvariantCulture) : 12;
 
                 var colorAttr = fontElement.Attribute("color");
                 fontColor = colorAttr != null ? colorAttr.Value : "#000000";

@@ -66,7 +66,7 @@ namespace GaugeBuilder.ViewModel.Converters
                 fontName = fontNameAttribute != null ? fontNameAttribute.Value : "Arial";
 
                 var fontSizeAttribute = fontElement.Attribute("size");
-                fontSize = fontSizeAttribute != null ? System.Convert.ToDouble(fontSizeAttribute.Value) : 12;
+                fontSize = fontSizeAttribute != null ? System.Convert.ToDouble(fontSizeAttribute.Value, System.Globalization.CultureInfo.InvariantCulture) : 12;
 
                 var fontColorAttribute = fontElement.Attribute("color");
                 fontColor = fontColorAttribute != null ? fontColorAttribute.Value : "#000000";

@@ -35,7 +35,9 @@ namespace GaugeBuilder.ViewModel.DragDrop
 
         public void ApplyToCenter(Point dropPoint)
         {
-            this.Apply(dropPoint);
+            var strategy = UnknownDropTargetHelper.UnknownItemDroppedOnto(_dropped, _droptarget);
+            if (strategy != null)
+                strategy.ApplyToCenter(dropPoint);
         }
     }
 }
