@@ -62,6 +62,11 @@ namespace GaugeBuilder
             Close();
         }
 
+        private void _OnWizardClick(object sender, RoutedEventArgs e)
+        {
+            View.GaugeWizardWindow.ShowWizard(this, MainWindowViewModel, MainWindowViewModel.InitialCabDirectory);
+        }
+
         /// <summary>
         /// Files dragged in from the desktop are taken here, before the canvas's drop target sees
         /// them: entering reports them to the view model, and dropping hands them to it, which adds

@@ -21,7 +21,7 @@ namespace GaugeBuilder.ViewModel.Command
 
         /// <summary>
         /// Add trims the done list only when it already holds more than this many commands, so it
-        /// can reach 102 entries.
+        /// can reach 101 entries.
         /// </summary>
         private const int _maxListSize = 100;
 
