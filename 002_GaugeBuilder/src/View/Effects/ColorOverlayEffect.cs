@@ -6,8 +6,11 @@ using System.Windows.Media.Effects;
 namespace GaugeBuilder.View.Effects
 {
     /// <summary>
-    /// Tints an image with ColorFilter. Its compiled pixel shader, ColorOverlayEffect.ps, is
-    /// missing art: the file shipped is a placeholder that passes the image through unchanged.
+    /// Lays ColorFilter over an image, as strong as the colour's alpha; transparent pixels stay
+    /// transparent. The compiled shader, ColorOverlayEffect.ps, is ps_2_0 bytecode written from
+    /// this listing (the image is sampled premultiplied):
+    ///   texld r0, t0, s0; mov r3, c0; mul r1, r3, c0.a; mul r1, r1, r0.a;
+    ///   mad r2, r0, -c0.a, r0; add r2.rgb, r2, r1; mov r2.a, r0.a; mov oC0, r2
     /// </summary>
     public class ColorOverlayEffect : ShaderEffect
     {
