@@ -32,17 +32,29 @@ namespace GaugeBuilder.Helpers
                 ref result,
                 ".png",
                 true,
-                new[]
-                {
-                    new Filter("All files", "*.*"),
-                    new Filter("Png files", "*.png"),
-                    new Filter("Jpg files", "*.jpg"),
-                    new Filter("Bmp files", "*.bmp")
-                },
+                ImageFilters,
                 1);
 
             return result;
         }
+
+        /// <summary>
+        /// Several images at once; null when the prompt is cancelled.
+        /// </summary>
+        public static string[] PromptForImagePaths(string caption)
+        {
+            string[] result;
+            ServiceLocator.UIService.OpenDialog(caption, "", "", out result, ".png", true, ImageFilters, 1);
+            return result;
+        }
+
+        private static readonly Filter[] ImageFilters =
+        {
+            new Filter("All files", "*.*"),
+            new Filter("Png files", "*.png"),
+            new Filter("Jpg files", "*.jpg"),
+            new Filter("Bmp files", "*.bmp")
+        };
         
         /// <summary>
         /// OnLoad reads the file fully at EndInit and closes it. IgnoreImageCache stops WPF from

@@ -2,14 +2,13 @@
  * The gauge wizard: a new icon gauge from a name and its state images, a new speedometer gauge
  * from a name, a background image and a needle image, or an existing gauge from a folder of .cab
  * files. Finish hands the choice to the main window through IGaugeWizardCommands and then raises
- * Finished so that the window closes. File prompts go through ServiceLocator.UIService.
+ * Finished so that the window closes. File prompts go through ImageFileHelper and CabDialogHelper.
  */
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
-using Core.Service;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GaugeBuilder.Helpers;
@@ -67,7 +66,7 @@ namespace GaugeBuilder.ViewModel.Wizard
             IconImagePaths.CollectionChanged += (s, e) => FinishCommand.RaiseCanExecuteChanged();
             Gauges = new ObservableCollection<ExistingGauge>();
 
-            AddIconImagesCommand = new RelayCommand(() => AddIconImages(_PromptForImagePaths()));
+            AddIconImagesCommand = new RelayCommand(() => AddIconImages(ImageFileHelper.PromptForImagePaths("Select State Images")));
             RemoveIconImageCommand = new RelayCommand(() => IconImagePaths.Remove(SelectedIconImagePath), () => SelectedIconImagePath != null);
             BrowseBackgroundImageCommand = new RelayCommand(() => BackgroundImagePath = _PromptForImagePath("Select Background Image", BackgroundImagePath));
             BrowseNeedleImageCommand = new RelayCommand(() => NeedleImagePath = _PromptForImagePath("Select Needle Image", NeedleImagePath));
@@ -331,28 +330,6 @@ namespace GaugeBuilder.ViewModel.Wizard
         {
             var imagePath = ImageFileHelper.PromptForImagePath(caption);
             return string.IsNullOrEmpty(imagePath) ? currentPath : imagePath;
-        }
-
-        private static string[] _PromptForImagePaths()
-        {
-            string[] imagePaths;
-            ServiceLocator.UIService.OpenDialog(
-                "Select State Images",
-                "",
-                "",
-                out imagePaths,
-                ".png",
-                true,
-                new[]
-                {
-                    new Filter("All files", "*.*"),
-                    new Filter("Png files", "*.png"),
-                    new Filter("Jpg files", "*.jpg"),
-                    new Filter("Bmp files", "*.bmp")
-                },
-                1);
-
-            return imagePaths;
         }
         #endregion
     }
