@@ -23,6 +23,18 @@ namespace GaugeBuilder
         /// </summary>
         public static readonly ManualResetEvent SavingEvent = new ManualResetEvent(true);
 
+        /// <summary>
+        /// Runs the action at once when no save runs, else on the UI thread once the save has
+        /// finished: a gauge is replaced or the window closed only after its save.
+        /// </summary>
+        public static void AfterSave(Action action)
+        {
+            if (SavingEvent.WaitOne(0))
+                action();
+            else
+                ThreadPool.RegisterWaitForSingleObject(SavingEvent, (state, timedOut) => Application.Current.Dispatcher.BeginInvoke(action), null, Timeout.Infinite, true);
+        }
+
         public static MainWindowViewModel MainWindowViewModel { get; private set; }
 
         public MainWindow()
@@ -47,7 +59,7 @@ namespace GaugeBuilder
             if (!SavingEvent.WaitOne(0))
             {
                 e.Cancel = true;
-                ThreadPool.RegisterWaitForSingleObject(SavingEvent, (state, timedOut) => Dispatcher.BeginInvoke(new Action(Close)), null, Timeout.Infinite, true);
+                AfterSave(Close);
                 return;
             }
 

@@ -568,10 +568,15 @@ namespace GaugeBuilder
                             result = DialogResult.None;
                         }
                     }
+                    // SaveGaugeCommand refuses a gauge without a speedometer or icon: the caller stops.
+                    if (!HasSpeedometerOrIcon)
+                    {
+                        result = DialogResult.None;
+                    }
                 }
             }
 
-            return result != DialogResult.None;
+            return result != DialogResult.None && result != DialogResult.Cancel;
         }
 
         // C# destructor	calls	Finalize 
@@ -691,9 +696,12 @@ namespace GaugeBuilder
                         {
                             if (CheckFileSaveNeeded())
                             {
-                                CabFilename = "";
-                                InitialCabFile = "";
-                                _RenewGaugeViewModel();
+                                MainWindow.AfterSave(() =>
+                                {
+                                    CabFilename = "";
+                                    InitialCabFile = "";
+                                    _RenewGaugeViewModel();
+                                });
                             }
                         }
                         );
@@ -715,34 +723,41 @@ namespace GaugeBuilder
                         {
                             if (CheckFileSaveNeeded())
                             {
-
-                                if (typename == null)
+                                MainWindow.AfterSave(() =>
                                 {
-                                    string cabFilename;
-                                    if (CabDialogHelper.OpenDialog(InitialCabDirectory, out cabFilename))
+                                    if (typename == null)
                                     {
-                                        IsOpening = true;
+                                        string cabFilename;
+                                        if (CabDialogHelper.OpenDialog(InitialCabDirectory, out cabFilename))
+                                        {
+                                            IsOpening = true;
+                                            IsGaugeReadyForEditing = false;
+                                            IsEnabled = false;
+                                            DoOpenCabFile(cabFilename);
+                                            AddGaugeToRecentList(cabFilename);
+                                            InitialCabDirectory = Path.GetDirectoryName(cabFilename);
+                                            Task.Factory.StartNew(() => { Thread.Sleep(1000); IsOpening = false; });
+                                        }
+                                    }
+                                    else
+                                    {
                                         IsGaugeReadyForEditing = false;
                                         IsEnabled = false;
-                                        DoOpenCabFile(cabFilename);
-                                        AddGaugeToRecentList(cabFilename);
-                                        InitialCabDirectory = Path.GetDirectoryName(cabFilename);
-                                        Task.Factory.StartNew(() => { Thread.Sleep(1000); IsOpening = false; });
+                                        DoOpenCabFile(typename);
+                                        AddGaugeToRecentList(typename);
+                                        InitialCabDirectory = Path.GetDirectoryName(typename);
                                     }
-                                }
-                                else
-                                {
-                                    IsGaugeReadyForEditing = false;
-                                    IsEnabled = false;
-                                    DoOpenCabFile(typename);
-                                    AddGaugeToRecentList(typename);
-                                    InitialCabDirectory = Path.GetDirectoryName(typename);
-                                }
+                                });
                             }
                         });
                 }
                 return _openGaugeCommand;
             }
+        }
+
+        private bool HasSpeedometerOrIcon
+        {
+            get { return GaugeViewModel.Parts.Any(x => x.GetType() == typeof(SpeedometerComponentViewModel) || x.GetType() == typeof(IconComponentViewModel)); }
         }
 
         private RelayCommand<string> _saveGaugeCommand;
@@ -758,8 +773,7 @@ namespace GaugeBuilder
                         {
                             var filename = save ?? CabFilename;
 
-                            var hasSpeedometerOrIcon = GaugeViewModel.Parts.Any(x => x.GetType() == typeof(SpeedometerComponentViewModel) || x.GetType() == typeof(IconComponentViewModel));
-                            if (!hasSpeedometerOrIcon)
+                            if (!HasSpeedometerOrIcon)
                             {
                                 MessageBox.Show("The gauge must contain a speedometer or icon type to be able to save a gauge", "MELMETIX Gauge Builder");
                                 return;

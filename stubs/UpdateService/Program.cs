@@ -82,7 +82,7 @@ namespace UpdateService
 
         private string _Handle(HttpListenerRequest request, HttpListenerResponse response)
         {
-            var path = request.Url.AbsolutePath;
+            var path = Uri.UnescapeDataString(request.Url.AbsolutePath);
 
             if (request.HttpMethod == "POST" && path.Equals(_canUpdatePath, StringComparison.OrdinalIgnoreCase))
             {

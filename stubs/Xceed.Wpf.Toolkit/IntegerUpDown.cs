@@ -54,8 +54,8 @@ namespace Xceed.Wpf.Toolkit
         public IntegerUpDown()
         {
             var text = new TextBox { VerticalContentAlignment = VerticalAlignment.Center };
-            // Text that is no whole number leaves Value as it was.
-            text.SetBinding(TextBox.TextProperty, new Binding("Value") { Source = this, Mode = BindingMode.TwoWay, ValidatesOnExceptions = true });
+            // Value follows the text as it is typed; text that is no whole number leaves Value as it was.
+            text.SetBinding(TextBox.TextProperty, new Binding("Value") { Source = this, Mode = BindingMode.TwoWay, UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged, ValidatesOnExceptions = true });
             var up = new RepeatButton { Content = "\u25B4", Padding = new Thickness(2, 0, 2, 0) };
             var down = new RepeatButton { Content = "\u25BE", Padding = new Thickness(2, 0, 2, 0) };
             up.Click += (s, e) => Value = Step(1);

@@ -21,8 +21,9 @@ namespace GaugeBuilder.View
         }
 
         /// <summary>
-        /// Asks to save changes first (CanOpenWizard); a cancel there opens no wizard. The gauges
-        /// offered for opening are those of gaugeDirectory.
+        /// Asks to save changes first (CanOpenWizard); a cancel there opens no wizard, and a save
+        /// started there finishes before it opens. The gauges offered for opening are those of
+        /// gaugeDirectory.
         /// </summary>
         public static void ShowWizard(Window owner, IGaugeWizardCommands commands, string gaugeDirectory)
         {
@@ -31,9 +32,12 @@ namespace GaugeBuilder.View
                 return;
             }
 
-            var window = new GaugeWizardWindow(new GaugeWizardViewModel(commands, gaugeDirectory));
-            window.Owner = owner;
-            window.ShowDialog();
+            MainWindow.AfterSave(() =>
+            {
+                var window = new GaugeWizardWindow(new GaugeWizardViewModel(commands, gaugeDirectory));
+                window.Owner = owner;
+                window.ShowDialog();
+            });
         }
 
         protected override void OnClosing(CancelEventArgs e)

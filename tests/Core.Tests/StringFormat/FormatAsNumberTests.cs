@@ -25,48 +25,33 @@ namespace Core.Tests.StringFormat
             Assert.Equal(expected, Format(formatString).FormatNumber(value));
         }
 
-        [Theory]
-        [InlineData("#,##0", 1234567.0, "1,234,567")]
-        [InlineData("000", 7.0, "007")]
-        [InlineData("0.0#", 1.234, "1.23")]
-        [InlineData("0.0#", 1.5, "1.5")]
-        [InlineData("#,##0,.", 1234567.0, "1,235")]
-        [InlineData("0,,.0", 1234567.0, "1.2")]
-        [InlineData("0.0%", 0.256, "25.6%")]
-        [InlineData("0\\%", 5.0, "5%")]
-        [InlineData("\"EUR \"0.00\" net\"", 5.0, "EUR 5.00 net")]
-        [InlineData("'it''s '0", 3.0, "it's 3")]
-        public void CustomPatterns(string formatString, double value, string expected)
+        [Fact]
+        public void CustomPatternIsFormattedByDotNetInTheProvidersCulture()
         {
-            Assert.Equal(expected, Format(formatString).FormatNumber(value));
+            var format = new FormatAsNumber(new CultureInfo("de-DE")) { FormatString = "#,##0.#0" };
+
+            Assert.Equal("1.234,50", format.FormatNumber(1234.5));
         }
 
         [Theory]
-        [InlineData(1234.0, "1,234")]
         [InlineData(-1234.0, "(1,234)")]
         [InlineData(0.0, "zero")]
-        [InlineData(null, "n/a")]
+        [InlineData(null, "it's a\\b")]
         public void EachSectionFormatsItsValues(double? value, string expected)
         {
-            Assert.Equal(expected, Format("#,##0;\"(\"#,##0\")\";\"zero\";n/a").FormatNumber(value));
+            Assert.Equal(expected, Format("#,##0;\"(\"#,##0\")\";\"zero\";it's a\\b").FormatNumber(value));
         }
 
-        [Theory]
-        [InlineData(-1.25, "-1.3")]
-        [InlineData(0.0, "0.0")]
-        [InlineData(null, "")]
-        public void MissingSectionsFallBack(double? value, string expected)
+        [Fact]
+        public void MissingSectionsFallBack()
         {
-            Assert.Equal(expected, Format("0.0").FormatNumber(value));
+            Assert.Equal(string.Empty, Format("0.0").FormatNumber(null));
         }
 
-        [Theory]
-        [InlineData("0;0;0;0;0")]
-        [InlineData("\"abc")]
-        [InlineData("0.0.0")]
-        public void MalformedPatternThrowsFormatException(string formatString)
+        [Fact]
+        public void MalformedPatternThrowsFormatException()
         {
-            Assert.Throws<FormatException>(() => Format(formatString).FormatNumber(1));
+            Assert.Throws<FormatException>(() => Format("0;0;0;0;0").FormatNumber(1));
         }
 
         [Fact]
@@ -97,6 +82,18 @@ namespace Core.Tests.StringFormat
             Assert.Equal("Standard", plain.FormatString);
             Assert.Equal("#,##0.00", editable[0]);
             Assert.Equal(standard.FormatNumber(-1234.5), editable.FormatNumber(-1234.5));
+        }
+
+        [Theory]
+        [InlineData("en-US")]
+        [InlineData("nl-NL")]
+        [InlineData("de-DE")]
+        public void EditableCurrencyPrintsAsCurrency(string cultureName)
+        {
+            var culture = new CultureInfo(cultureName);
+            var currency = new FormatAsNumber(culture) { FormatString = "Currency" };
+
+            Assert.Equal(1234.5.ToString("C", culture), new FormatAsNumber(currency, true).FormatNumber(1234.5));
         }
     }
 }

@@ -39,7 +39,7 @@ namespace Core.Tests.StringFormat
         [Theory]
         [InlineData(false, "Standard", "1,234.56")]
         [InlineData(false, "0.0\"x\"", "1234.6x")]
-        [InlineData(false, "0.0.0", "0.0.0")]
+        [InlineData(false, "0;0;0;0;0", "0;0;0;0;0")]
         [InlineData(true, "Standard", "20:35")]
         public void ToStringShowsSampleValue(bool asTime, string formatString, string expected)
         {

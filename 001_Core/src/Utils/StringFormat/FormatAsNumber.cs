@@ -9,10 +9,9 @@ namespace Core.Utils.StringFormat
     /// <summary>
     /// Formats numbers by a named format ("Standard", "General number", "Percent", "Currency") or
     /// by a custom pattern of up to four sections separated by ';': positive; negative; zero;
-    /// empty. A section is made of '0' (required digit), '#' (optional digit), ',' (thousand
-    /// separator; commas right before the decimal point divide by 1000 each), '.', '%' and
-    /// literal text, quoted or escaped with a backslash. An empty negative section falls back to
-    /// the positive one with a minus sign, an empty zero section to the positive one.
+    /// empty. The first three are handed to .NET's custom numeric format (an empty negative
+    /// section falls back to the positive one with a minus sign, an empty zero section to the
+    /// positive one); the empty section is text given back as it stands.
     /// </summary>
     [System.Runtime.InteropServices.ComVisible(false)]
     public class FormatAsNumber : GalaSoft.MvvmLight.ObservableObject
@@ -112,11 +111,9 @@ namespace Core.Utils.StringFormat
         /// Formats <paramref name="Number"/>; null is formatted with the empty section (its text
         /// taken literally), or as an empty string when there is none.
         /// </summary>
-        /// <exception cref="FormatException">The pattern has more than four sections, an unclosed
-        /// quote or a second decimal point.</exception>
+        /// <exception cref="FormatException">The pattern has more than four sections.</exception>
         public String FormatNumber(double? Number)
         {
-            NumberFormatInfo NfI = (NumberFormatInfo)_formatProvider.GetFormat(typeof(NumberFormatInfo));
             switch (FormatType)
             {
                 case NumberFormatType.GeneralNumber:
@@ -126,27 +123,8 @@ namespace Core.Utils.StringFormat
             }
             var sections = SplitSections(GetPattern());
             if (sections.Count > SectionCount) throw new FormatException("More than four sections in number format: " + _FormatString);
-            string positive = sections[0];
-            string negative = sections.Count > 1 ? sections[1] : string.Empty;
-            string zero = sections.Count > 2 ? sections[2] : string.Empty;
-            string empty = sections.Count > 3 ? sections[3] : string.Empty;
-
-            if (!Number.HasValue)
-            {
-                var literal = new StringBuilder();
-                foreach (var token in Tokenize(empty)) literal.Append(token.Literal ?? token.Kind.ToString());
-                return literal.ToString();
-            }
-            double value = Number.Value;
-            if (value == 0 && zero.Length > 0) return FormatSection(zero, 0, NfI);
-            if (value < 0)
-            {
-                // The negative section carries its own sign (a "-" or brackets) and formats the
-                // absolute value.
-                if (negative.Length > 0) return FormatSection(negative, -value, NfI);
-                return NfI.NegativeSign + FormatSection(positive, -value, NfI);
-            }
-            return FormatSection(positive, value, NfI);
+            if (!Number.HasValue) return sections.Count > 3 ? sections[3] : string.Empty;
+            return Number.Value.ToString(string.Join(";", sections.Take(3)), _formatProvider);
         }
 
         /// <summary>
@@ -166,12 +144,13 @@ namespace Core.Utils.StringFormat
                     NumberFormatInfo NfI = (NumberFormatInfo)_formatProvider.GetFormat(typeof(NumberFormatInfo));
                     string number = "#,##0" + (NfI.CurrencyDecimalDigits > 0 ? "." + new string('0', NfI.CurrencyDecimalDigits) : "");
                     string symbol = NfI.CurrencySymbol.Quote('\"');
-                    // CurrencyPositivePattern: 0 "$n", 1 "n$", 2 "$ n", 3 "n $"
+                    // CurrencyPositivePattern: 0 "$n", 1 "n$", 2 "$ n", 3 "n $". The space is quoted
+                    // with the symbol: two quoted pieces side by side read as a doubled quote.
                     switch (NfI.CurrencyPositivePattern)
                     {
                         case 1: return number + symbol;
-                        case 2: return symbol + "\" \"" + number;
-                        case 3: return number + "\" \"" + symbol;
+                        case 2: return (NfI.CurrencySymbol + " ").Quote('\"') + number;
+                        case 3: return number + (" " + NfI.CurrencySymbol).Quote('\"');
                         default: return symbol + number;
                     }
                 default:
@@ -214,134 +193,6 @@ namespace Core.Utils.StringFormat
             }
             sections.Add(current.ToString());
             return sections;
-        }
-
-        private struct Token
-        {
-            /// <summary>
-            /// A format character ('0', '#', ',', '.', '%'), or '\0' for literal text.
-            /// </summary>
-            public char Kind;
-            public string Literal;
-        }
-
-        /// <summary>
-        /// Reads a section into format characters and literal text; a doubled quote inside quotes
-        /// stands for the quote itself.
-        /// </summary>
-        private static IEnumerable<Token> Tokenize(string section)
-        {
-            int position = 0;
-            char c = section.CharOrDefault(position);
-            while (c != default(char))
-            {
-                if (c == '\'' || c == '\"')
-                {
-                    var text = new StringBuilder();
-                    char quote = c;
-                    c = section.Advance(ref position, 1);
-                    while (c != quote || section.CharOrDefault(position + 1) == quote)
-                    {
-                        if (c == default(char)) throw new FormatException("Unclosed quote in number format: " + section);
-                        text.Append(c);
-                        c = section.Advance(ref position, c == quote ? 2 : 1);
-                    }
-                    yield return new Token { Literal = text.ToString() };
-                    c = section.Advance(ref position, 1);
-                }
-                else if (c == '\\')
-                {
-                    c = section.Advance(ref position, 1);
-                    if (c == default(char)) yield break;
-                    yield return new Token { Literal = c.ToString() };
-                    c = section.Advance(ref position, 1);
-                }
-                else
-                {
-                    yield return "0#,.%".Contains(c) ? new Token { Kind = c } : new Token { Literal = c.ToString() };
-                    c = section.Advance(ref position, 1);
-                }
-            }
-        }
-
-        private string FormatSection(string section, double value, NumberFormatInfo NfI)
-        {
-            var tokens = Tokenize(section).ToList();
-            int integerZeros = 0, minDecimals = 0, maxDecimals = 0, scaleCommas = 0, commaRun = 0;
-            bool thousands = false, decimalPoint = false;
-            foreach (var token in tokens)
-            {
-                if (token.Kind == ',' && !decimalPoint)
-                {
-                    commaRun++;
-                    continue;
-                }
-                // A run of commas right before the decimal point scales, any other run separates
-                // thousands.
-                if (commaRun > 0)
-                {
-                    if (token.Kind == '.') scaleCommas += commaRun;
-                    else thousands = true;
-                    commaRun = 0;
-                }
-                switch (token.Kind)
-                {
-                    case '.':
-                        if (decimalPoint) throw new FormatException("Second decimal point in number format: " + section);
-                        decimalPoint = true;
-                        break;
-                    case '0':
-                        if (decimalPoint) { minDecimals++; maxDecimals++; }
-                        else integerZeros++;
-                        break;
-                    case '#':
-                        if (decimalPoint) maxDecimals++;
-                        break;
-                    case '%':
-                        value *= 100;
-                        break;
-                }
-            }
-            if (commaRun > 0) thousands = true;
-            value /= Math.Pow(1000, scaleCommas);
-
-            var number = FormatDigits(value, integerZeros, minDecimals, maxDecimals, thousands, NfI);
-            // The number goes where the first digit placeholder stands; literal text and percent
-            // signs keep their places around it.
-            var sb = new StringBuilder();
-            bool numberWritten = false;
-            foreach (var token in tokens)
-            {
-                if (token.Kind == default(char)) sb.Append(token.Literal);
-                else if (token.Kind == '%') sb.Append(NfI.PercentSymbol);
-                else if (!numberWritten && token.Kind != ',')
-                {
-                    sb.Append(number);
-                    numberWritten = true;
-                }
-            }
-            return sb.ToString();
-        }
-
-        private static string FormatDigits(double value, int integerZeros, int minDecimals, int maxDecimals, bool thousands, NumberFormatInfo NfI)
-        {
-            // Fixed-point with the invariant culture gives plain digits, split at the point below.
-            string digits = Math.Round(value, Math.Min(maxDecimals, 15), MidpointRounding.AwayFromZero)
-                .ToString("F" + maxDecimals, CultureInfo.InvariantCulture);
-            int point = digits.IndexOf('.');
-            string integerPart = point < 0 ? digits : digits.Substring(0, point);
-            string fraction = point < 0 ? string.Empty : digits.Substring(point + 1);
-            fraction = fraction.Substring(0, minDecimals) + fraction.Substring(minDecimals).TrimEnd('0');
-
-            integerPart = integerPart.TrimStart('0').PadLeft(integerZeros, '0');
-            if (thousands)
-            {
-                for (int i = integerPart.Length - 3; i > 0; i -= 3)
-                {
-                    integerPart = integerPart.Insert(i, NfI.NumberGroupSeparator);
-                }
-            }
-            return fraction.Length > 0 ? integerPart + NfI.NumberDecimalSeparator + fraction : integerPart;
         }
         #endregion
     }

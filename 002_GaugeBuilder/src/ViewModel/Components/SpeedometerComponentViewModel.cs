@@ -200,7 +200,32 @@ namespace GaugeBuilder.ViewModel.Components
                     Duration = TimeSpan.FromMilliseconds(CycleTime),
                     RepeatBehavior = RepeatBehavior.Forever
                 },
-                StoryboardState.Stopped);
+                StoryboardState.Stopped)
+            {
+                ConfigurationAction = ConfigureStoryboard
+            };
+        }
+
+        private void ConfigureStoryboard(Storyboard storyboard)
+        {
+            // As the icon's: stopped and emptied, then rebuilt for the image parts shown now.
+            storyboard.Stop();
+            storyboard.Children.Clear();
+            foreach (var border in FindAllControls<Border>(x => x.Name == "SpeedometerImageBorder"))
+            {
+                var image = border.DataContext as ImageComponentViewModel;
+                if (image == null)
+                {
+                    continue;
+                }
+
+                // The image turns about its rotate centre (the RotateTransform of the Image in the
+                // border) from its minimum to its maximum angle over one cycle.
+                var animation = new DoubleAnimation(image.Model.RotateSpanMinAngle, image.Model.RotateSpanMaxAngle, TimeSpan.FromMilliseconds(CycleTime));
+                Storyboard.SetTarget(animation, border.Child);
+                Storyboard.SetTargetProperty(animation, new PropertyPath("RenderTransform.Angle"));
+                storyboard.Children.Add(animation);
+            }
         }
 
         private void SliderMouseDown()

@@ -39,7 +39,7 @@ namespace Core.ManagementStudio.Visualization.ViewModel {
         ((ChartViewModel) _selectedUserCharts).RemoveFromUserChartsCommand.Execute(null);
       },
       delegate { return _selectedUserCharts is ChartViewModel; });
-      AddChartToRootCategoryCommand = new RelayCommand(delegate { RootCategory.AddChartCommand.Execute(_selectedAvailableCharts); },
+      AddChartToRootCategoryCommand = new RelayCommand(delegate { RootCategory.AddChartCommand.Execute(_selectedAvailableCharts); _updateAvailableCharts(); },
                                                        delegate { return _selectedAvailableCharts is ChartViewModel; });
 
       // At design time only sample data is built; Plugins, RootCategory and AvailableCharts are
@@ -189,8 +189,7 @@ namespace Core.ManagementStudio.Visualization.ViewModel {
       ChartViewModel chart;
       foreach (var chartId in source.Charts) {
         if (!_chartDictionary.TryGetValue(chartId, out chart)) { continue; }
-        chart.Plugin.AvailableCharts.Remove(chart);
-        result.Children.Add(chart);
+        chart.Category = result;
       }
       return result;
     }
