@@ -55,11 +55,12 @@ namespace GaugeBuilder
             }
 
             // A save started by CheckFileSaveNeeded finishes in the background; the window closes
-            // once it has.
+            // once it has. Close is posted, as it may not be called while the window is closing
+            // (the save may end between the two checks).
             if (!SavingEvent.WaitOne(0))
             {
                 e.Cancel = true;
-                AfterSave(Close);
+                AfterSave(() => Dispatcher.BeginInvoke(new Action(Close)));
                 return;
             }
 
