@@ -25,14 +25,15 @@ namespace GaugeBuilder
 
         /// <summary>
         /// Runs the action at once when no save runs, else on the UI thread once the save has
-        /// finished: a gauge is replaced or the window closed only after its save.
+        /// finished: a gauge is replaced or the window closed only after its save, and not at all
+        /// when the save failed (the changes are still unsaved).
         /// </summary>
         public static void AfterSave(Action action)
         {
             if (SavingEvent.WaitOne(0))
                 action();
             else
-                ThreadPool.RegisterWaitForSingleObject(SavingEvent, (state, timedOut) => Application.Current.Dispatcher.BeginInvoke(action), null, Timeout.Infinite, true);
+                ThreadPool.RegisterWaitForSingleObject(SavingEvent, (state, timedOut) => Application.Current.Dispatcher.BeginInvoke(new Action(() => { if (!MainWindowViewModel.ChangesMade) action(); })), null, Timeout.Infinite, true);
         }
 
         public static MainWindowViewModel MainWindowViewModel { get; private set; }

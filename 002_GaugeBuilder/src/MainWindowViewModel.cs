@@ -151,6 +151,11 @@ namespace GaugeBuilder
 
         private Task DownloadAndInstall(string url, string parameters)
         {
+            // The installer is run, so it is taken only over HTTPS, as the update check is.
+            if (!url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
+            {
+                throw new InvalidOperationException("The update is not offered over HTTPS: " + url);
+            }
             var downloadClient = new HttpClient();
             var httpResponseTask = downloadClient.GetAsync(url, HttpCompletionOption.ResponseHeadersRead);
             HandleExceptions(httpResponseTask);
@@ -179,7 +184,7 @@ namespace GaugeBuilder
             _updating = true;
             var client = new HttpClient
                              {
-                                 BaseAddress = new Uri("http://update-service.example/api/")
+                                 BaseAddress = new Uri("https://update-service.example/api/")
                              };
             client.DefaultRequestHeaders.Accept.Clear();
             client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
@@ -785,8 +790,13 @@ namespace GaugeBuilder
                                     {
                                         if (MainWindow.SavingEvent.WaitOne(0)) return;
                                         
-                                        CabFilename = filename;
-                                        ChangesMade = false;
+                                        // A failed save keeps the old file name and the changes mark.
+                                        var completed = args as System.ComponentModel.RunWorkerCompletedEventArgs;
+                                        if (completed == null || completed.Error == null)
+                                        {
+                                            CabFilename = filename;
+                                            ChangesMade = false;
+                                        }
 
                                         MainWindow.SavingEvent.Set();
                                     };
@@ -1055,6 +1065,7 @@ namespace GaugeBuilder
 
             DoOpenCabFile(path);
             AddGaugeToRecentList(path);
+            Task.Factory.StartNew(() => { Thread.Sleep(1000); IsOpening = false; });
         }
 
         /// <summary>
@@ -1216,7 +1227,7 @@ namespace GaugeBuilder
                 if (gaugeComponentViewModel != null)
                 {
                     Thickness thickness = gaugeComponentViewModel.MarginBounds;
-                    XPoint = (int)thickness.Left;
+                    XPoint = (int)thickness.Top;
                 }
             }
 

@@ -32,11 +32,10 @@ namespace GaugeBuilder.Helpers
 
         protected void _BackgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
-            // Only access-denied errors are shown to the user. Other errors pass silently to
-            // OnDone.
-            if (e.Error != null && (e.Error is UnauthorizedAccessException))
+            // Errors are shown to the user, and OnDone sees them in e.Error.
+            if (e.Error != null)
             {
-                ServiceLocator.UIService.ShowErrorMessage("Access denied", e.Error.Message);
+                ServiceLocator.UIService.ShowErrorMessage(e.Error is UnauthorizedAccessException ? "Access denied" : "Error", e.Error.Message);
             }
             
             if (OnDone != null)
@@ -44,9 +43,11 @@ namespace GaugeBuilder.Helpers
                 OnDone.Invoke(this, e);
             }
 
-            // Finishing marks the document as unchanged. IsOpening is cleared one second later on
-            // a pool thread, so model-change messages during that window can be told apart from
-            // user edits.
+            // Finishing without an error marks the document as unchanged. IsOpening is cleared
+            // one second later on a pool thread, so model-change messages during that window can
+            // be told apart from user edits.
+            if (e.Error != null)
+                return;
             MainWindow.MainWindowViewModel.ChangesMade = false;
             Task.Factory.StartNew(() =>
             {

@@ -67,10 +67,6 @@ namespace GaugeBuilder.Helpers
                     File.Move(tempName, FilePath);
                 }
             }
-
-            // Completion is raised here directly, in addition to the BackgroundWorker's own
-            // completion event.
-            _BackgroundWorker_RunWorkerCompleted(sender, new RunWorkerCompletedEventArgs(new object(), null, false));
         }
 
         private void _Fill(WorkingDir workingDir, ArrayList fileList)

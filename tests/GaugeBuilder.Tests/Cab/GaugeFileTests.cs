@@ -127,6 +127,21 @@ namespace GaugeBuilder.Tests.Cab
             Assert.True(opens || ((OpenFileHelper.IOpenGaugeStrategy)doneBy).GetOpenedGauge() == null);
         }
 
+        [Fact]
+        public void SaveStrategyReportsDoneOnlyThroughTheWorkersCompletion()
+        {
+            // With no gauge set nothing is written; OnDone waits for the held completion.
+            var strategy = new AsyncSaveCabFileStrategy();
+            var done = 0;
+            strategy.OnDone += (s, e) => done++;
+            var workingDir = new WorkingDir(Path.Combine(_folder, "work"), false);
+            var completion = HeldCompletion.Run(() => strategy.DoToFile(workingDir, Path.Combine(_folder, "gauge.cab")));
+
+            Assert.True(completion.Posted.Wait(30000));
+            Assert.Null(completion.Args.Error);
+            Assert.Equal(0, done);
+        }
+
         [Theory]
         [InlineData("<dial />", "A1.png,Configurator.xml", null)]
         [InlineData("", "A1.png", typeof(FileNotFoundException))]

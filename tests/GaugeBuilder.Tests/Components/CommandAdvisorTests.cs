@@ -63,6 +63,8 @@ namespace GaugeBuilder.Tests.Components
             _advisor.Add(new Step("x", _log));
             _advisor.Undo();
             _advisor.Add(new Step("y", _log));
+            Assert.True(_advisor.CanUndo);
+            Assert.False(_advisor.CanRedo);
 
             _advisor.Redo();
 

@@ -78,8 +78,10 @@ namespace GaugeBuilder.ViewModel.Command
             }
 
             _doneList.Add(command);
-            // A new command invalidates the redo history. Add does not update CanUndo or CanRedo.
+            // A new command invalidates the redo history.
             _undoneList.Clear();
+            CanUndo = true;
+            CanRedo = false;
         }
 
         public void Undo()
@@ -96,9 +98,8 @@ namespace GaugeBuilder.ViewModel.Command
                 }
             }
             CanUndo = _doneList.Count > 0;
-            // CanRedo stays true while any done command exists, because Redo falls back to
-            // re-running the latest done command.
-            CanRedo = _undoneList.Count > 0 || _doneList.Count > 0;
+            // Only an undone command can be redone: re-running the latest done command does nothing.
+            CanRedo = _undoneList.Count > 0;
         }
 
         public void Redo()
@@ -121,7 +122,7 @@ namespace GaugeBuilder.ViewModel.Command
                 }
             }
             CanUndo = _doneList.Count > 0;
-            CanRedo = _undoneList.Count > 0 || _doneList.Count > 0;
+            CanRedo = _undoneList.Count > 0;
         }
 
         /// <summary>

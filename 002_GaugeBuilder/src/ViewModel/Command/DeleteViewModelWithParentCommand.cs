@@ -61,7 +61,7 @@ namespace GaugeBuilder.ViewModel.Command
                     int i = _indexInParent;
                     int u = (vm.Parent as ViewModelWithParts).Parts.Count;
 
-                    // The saved index is used when it is still in range; an index equal to the
+                    // The saved index is used when it is still in range; an index at or past the
                     // count appends. For example, 3 parts and index 1 puts the part back second.
                     if (i == -1)
                     {
@@ -71,7 +71,7 @@ namespace GaugeBuilder.ViewModel.Command
                     {
                         (vm.Parent as ViewModelWithParts).Parts.Insert(i, vm);
                     }
-                    else if (i == u)
+                    else if (i >= u)
                     {
                         (vm.Parent as ViewModelWithParts).Parts.Add(vm);
                     }

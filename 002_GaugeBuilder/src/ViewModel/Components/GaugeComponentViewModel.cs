@@ -155,21 +155,21 @@ namespace GaugeBuilder.ViewModel.Components
                     if (speedometer != null) speedometer.Model.ID = -1;
                 }
             }
-            // if new itmes available and action is add, count speedometer parts in Parts
+            // if new itmes available and action is add, number them after the older speedometers
             if (e.NewItems != null && e.Action == NotifyCollectionChangedAction.Add)
             {
-                // count speedometer view models
+                // New IDs go on from the highest ID of the older speedometers (the new items are
+                // already in Parts, as CollectionChanged fires after the add). Example: with
+                // speedometers 1 and 3 present and one added, the new one gets ID 4; the first
+                // speedometer gets ID 1.
                 int id = 0;
-                // The count already includes the newly added items, because CollectionChanged
-                // fires after the add. Example: with one speedometer present and one added, the
-                // count is 2, so the new one gets ID 2. Combined with gaps left by removals, IDs
-                // can repeat or skip.
                 foreach (ComponentViewModelBase view in Parts)
                 {
-                    if (view is SpeedometerComponentViewModel) id++;
+                    if (view is SpeedometerComponentViewModel && !e.NewItems.Contains(view))
+                        id = Math.Max(id, ((SpeedometerComponentViewModel)view).Model.ID);
                 }
                 // update new models with id
-                int tempID = id;
+                int tempID = id + 1;
                 foreach (object o in e.NewItems)
                 {
                     SpeedometerComponentViewModel speedometer = o as SpeedometerComponentViewModel;

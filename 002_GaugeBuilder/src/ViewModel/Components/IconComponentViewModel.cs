@@ -387,10 +387,12 @@ namespace GaugeBuilder.ViewModel.Components
 
             if (e.NewItems != null && e.Action == NotifyCollectionChangedAction.Add)
             {
-                // By the time this runs the new items are already in Parts, so counting them too
-                // starts the numbering one past the older ranges. Removing ranges does not
-                // renumber the ones left.
-                int iconID = Parts.Count(part => part is RangeComponentViewModel);
+                // Ranges are numbered from 1, as speedometers are; new ones go on from the highest
+                // ID of the older ranges (the new items are already in Parts), so an ID left by a
+                // removed range is not given out twice. Removing ranges does not renumber the
+                // ones left.
+                int iconID = Parts.OfType<RangeComponentViewModel>().Where(part => !e.NewItems.Contains(part))
+                                  .Select(part => part.Model.IconID).DefaultIfEmpty(0).Max() + 1;
                 foreach (object o in e.NewItems)
                 {
                     var rangePart = o as RangeComponentViewModel;
@@ -464,8 +466,8 @@ namespace GaugeBuilder.ViewModel.Components
 
             // The first half of the states ramp red to yellow, and the rest go from yellow towards
             // green. With 4 states, halfStates is 2 and the step is 127.5, so state 0 goes from
-            // (255,0,0) to (255,128,0). With 1 state, halfStates is 0, so the division gives
-            // infinity.
+            // (255,0,0) to (255,128,0). With 1 state, halfStates is 0 and only the second half is
+            // used.
             int halfStates = stateAmount / 2;
             double redGreenStep = 255.0 / halfStates;
             if (currentState < halfStates)
@@ -475,15 +477,16 @@ namespace GaugeBuilder.ViewModel.Components
                 return;
             }
 
-            // The green channel drops by at most 127 across the second half, so the last state
-            // ends near (0,128,0) instead of pure black.
+            // Across the second half's own states red drops to 0 and green by at most 127, so the
+            // last state ends near (0,128,0) instead of pure black.
             double greenStep = 127.0 / (stateAmount - halfStates);
+            double redStep = 255.0 / (stateAmount - halfStates);
             fromColor = Color.FromRgb(
-                (byte)Math.Round(255.0 - (currentState - halfStates) * redGreenStep),
+                (byte)Math.Round(255.0 - (currentState - halfStates) * redStep),
                 (byte)Math.Round(255.0 - (currentState - halfStates) * greenStep),
                 0);
             toColor = Color.FromRgb(
-                (byte)Math.Round(255.0 - (currentState + 1 - halfStates) * redGreenStep),
+                (byte)Math.Round(255.0 - (currentState + 1 - halfStates) * redStep),
                 (byte)Math.Round(255.0 - (currentState + 1 - halfStates) * greenStep),
                 0);
         }

@@ -308,6 +308,7 @@ namespace GaugeBuilder.ViewModel.Components
                         // Removed parts lose their rotation and take ID -1.
                         imageComponentViewModel.Model.ID = -1;
                         imageComponentViewModel.Model.PropertyChanged -= _Part_Image_PropertyChanged;
+                        imageComponentViewModel.PropertyChanged -= TrackLastSelectedImageComponent;
                     }
                 }
                 // Only one rotate entry is removed, at the starting index, even when several parts
@@ -429,6 +430,11 @@ namespace GaugeBuilder.ViewModel.Components
             imageModel.IsRotateImageVisible = false;
         }
 
+        private void _Part_HideOrShowRotateImage(object sender, PropertyChangedEventArgs e)
+        {
+            HideOrShowRotateImage();
+        }
+
         private void _Part_Image_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             var svm = sender as ImageComponentViewModel;
@@ -460,10 +466,9 @@ namespace GaugeBuilder.ViewModel.Components
         {
             foreach (var t in Parts)
             {
-                // A new lambda is a new delegate each time, so this removal matches nothing and
-                // each call adds one more handler per part.
-                t.PropertyChanged -= (a, b) => HideOrShowRotateImage();
-                t.PropertyChanged += (a, b) => HideOrShowRotateImage();
+                // Removed first, so each part holds the handler once however often this runs.
+                t.PropertyChanged -= _Part_HideOrShowRotateImage;
+                t.PropertyChanged += _Part_HideOrShowRotateImage;
             }
 
             var speedometerImageBorder = FindControl<Border>("SpeedometerImageBorder");
@@ -571,9 +576,7 @@ namespace GaugeBuilder.ViewModel.Components
                     rotateModel.IsSelected = model.IsSelected;
                     break;
                 case isVisibleInUI:
-                    // The visibility change is copied into IsSelected, not into a visibility
-                    // property.
-                    rotateModel.IsSelected = model.IsVisibleInUI;
+                    rotateModel.IsVisibleInUI = model.IsVisibleInUI;
                     break;
                 case isRotateImageVisible:
                     rotateModel.IsRotateImageVisible = model.IsRotateImageVisible;

@@ -94,6 +94,8 @@ namespace GaugeBuilder.ViewModel.Components
                     {
                         newGauge.Model.PropertyChanged += _GaugeMarginChanged;
                         newGauge.Parts.CollectionChanged += _GaugeParts_CollectionChanged;
+                        // The offset starts from the margin the gauge already has.
+                        _setOffset(newGauge.Model);
                     }
                 }
             }

@@ -248,8 +248,7 @@ namespace GaugeBuilder.ViewModel.Components
         protected void DoExecuteDeleteCommand()
         {
             DeleteViewModelWithParentCommand delCommand = new DeleteViewModelWithParentCommand(this);
-            // Add clears the redo history but does not raise CanUndo, so an undo button bound to
-            // it is not enabled by this step.
+            // Add clears the redo history and enables undo.
             CommandAdvisor.Default.Add(delCommand);
             delCommand.Do();
         }

@@ -41,8 +41,8 @@ namespace GaugeBuilder.ViewModel.Components
 
         /// <summary>
         /// Created lazily on first read, so the constructor can subscribe to CollectionChanged
-        /// before anything is assigned. Assigning a new collection raises "Parts" but leaves the
-        /// handler on the old collection.
+        /// before anything is assigned. Assigning a new collection moves the handler to it and
+        /// raises "Parts".
         /// </summary>
         public ObservableCollection<ComponentViewModelBase> Parts
         {
@@ -59,7 +59,9 @@ namespace GaugeBuilder.ViewModel.Components
                 {
                     return;
                 }
+                Parts.CollectionChanged -= Parts_CollectionChanged;
                 _parts = value;
+                Parts.CollectionChanged += Parts_CollectionChanged;
                 RaisePropertyChanged("Parts");
             }
         }
