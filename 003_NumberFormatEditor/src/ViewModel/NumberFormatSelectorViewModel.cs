@@ -569,9 +569,9 @@ namespace NumberFormatEditor.ViewModel
 				if (MinimumDigits > 0 && ThousandSeparator)
 				{
 					// Walks back from the last zero in steps of three and puts a group separator
-					// before each run of three zeros, so "#,#000000" becomes "#,#000,000". The
+					// before each run of three zeros, so "#,##0000" becomes "#,##0,000". The
 					// loop stops at the first position that is not a zero.
-					for (int i = sb.Length - 4; i > 0 && sb[i] == '0'; i -= 3)
+					for (int i = sb.Length - 3; i > 0 && sb[i] == '0'; i -= 3)
 					{
 						sb.Insert(i, ',');
 					}
@@ -718,15 +718,14 @@ namespace NumberFormatEditor.ViewModel
 					c = formatString.Advance(ref position, 1);
 				}
 				TrailingText = GetLiteralStr(formatString, ref position);
+				// Unit size is set before Percent because its setter clears Percent whenever the
+				// unit size changes.
+				UnitSize = nUS;
 				Percent = nP;
 				ThousandSeparator = nTS;
 				MinimumDigits = nInt;
 				MinimumDecimals = nFracMin;
 				MaximumDecimals = nFracMax;
-				// Unit size is set last because its setter also clears Percent; the setter runs
-				// only when the value changes, so Percent may stay true or be cleared depending on
-				// the earlier unit size.
-				UnitSize = nUS;
 			}
 
 			[System.Diagnostics.CodeAnalysis.SuppressMessage("CodeQuality", "IDE0051:Remove unused private members", Justification = "False alarm, used in XAML")]
