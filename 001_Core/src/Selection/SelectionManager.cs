@@ -71,7 +71,8 @@ namespace Core.Selection
 				feDragSource.MouseLeftButtonDown += MouseLeftButtonDown;
 			}
 			else if( e.NewValue == null && e.OldValue != null ) {
-				_RemoveAdornerFromSelection( feDragSource );
+				// The property already reads null here, so the old advisor is handed over.
+				_RemoveAdornerFromSelection( feDragSource, e.OldValue as AbstractSelectionAdvisor );
 
 				feDragSource.MouseLeftButtonDown -= MouseLeftButtonDown;
 			}
@@ -195,9 +196,9 @@ namespace Core.Selection
 		/// Removes the adorner from the selection visuals and dependency adorner layer. The overlay of the advisor will be set to null afterwards.
 		/// </summary>
 		/// <param name="adornedControl"></param>
-		static void _RemoveAdornerFromSelection( FrameworkElement adornedControl )
+		static void _RemoveAdornerFromSelection( FrameworkElement adornedControl, AbstractSelectionAdvisor dsAdvisor = null )
 		{
-			AbstractSelectionAdvisor dsAdvisor = GetSelectionAdvisor( adornedControl );
+			dsAdvisor = dsAdvisor ?? GetSelectionAdvisor( adornedControl );
 			if( dsAdvisor != null && dsAdvisor.Overlay != null ) {	// Selection advisor does not have to be a valid overlay adorner producer; maybe the selected item just uses the mouse event
 				if( dsAdvisor.Source != null && dsAdvisor.Overlay != null ) {
 					AdornerLayer aLayer = AdornerLayer.GetAdornerLayer( dsAdvisor.Source );

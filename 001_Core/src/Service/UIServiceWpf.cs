@@ -5,6 +5,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Runtime.InteropServices;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using System.Windows;
@@ -77,23 +78,27 @@ namespace Core.Service {
 				content.AppendLine();
 			}
 			content.AppendLine("Exception data:");
-			using(MemoryStream exceptionData = new MemoryStream()) {
-				// The true argument leaves exceptionData open after the gzip stream is disposed.
-				// Disposing gzip must happen before the read below, or the compressed tail is not
-				// yet flushed.
-				using(GZipStream gzip = new GZipStream(exceptionData, CompressionMode.Compress, true)) {
-					// The header bytes are written inside the compressed stream, ahead of the
-					// serialized exception.
-					byte[] header = Encoding.UTF8.GetBytes("EXC:1");
-					gzip.Write(header, 0, header.Length);
-					BinaryFormatter bf = new BinaryFormatter();
-					// BinaryFormatter throws SerializationException if any exception in the graph
-					// is not serializable, and then no dialog is shown.
-					bf.Serialize(gzip, e);
+			try {
+				using(MemoryStream exceptionData = new MemoryStream()) {
+					// The true argument leaves exceptionData open after the gzip stream is disposed.
+					// Disposing gzip must happen before the read below, or the compressed tail is not
+					// yet flushed.
+					using(GZipStream gzip = new GZipStream(exceptionData, CompressionMode.Compress, true)) {
+						// The header bytes are written inside the compressed stream, ahead of the
+						// serialized exception.
+						byte[] header = Encoding.UTF8.GetBytes("EXC:1");
+						gzip.Write(header, 0, header.Length);
+						BinaryFormatter bf = new BinaryFormatter();
+						// BinaryFormatter throws SerializationException if any exception in the graph
+						// is not serializable; the dialog then shows that reason in place of the data.
+						bf.Serialize(gzip, e);
+					}
+					// GetBuffer returns the whole underlying array, which can be longer than the data,
+					// so the count is limited to Length.
+					content.AppendLine(Convert.ToBase64String(exceptionData.GetBuffer(), 0, (int)exceptionData.Length));
 				}
-				// GetBuffer returns the whole underlying array, which can be longer than the data,
-				// so the count is limited to Length.
-				content.AppendLine(Convert.ToBase64String(exceptionData.GetBuffer(), 0, (int)exceptionData.Length));
+			} catch(SerializationException x) {
+				content.AppendLine(x.Message);
 			}
 			content.AppendLine();
 			content.AppendLine("Press Ctrl-C to copy all contents of this dialog to the clipboard");

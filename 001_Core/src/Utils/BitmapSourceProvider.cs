@@ -41,12 +41,12 @@ namespace Core.Utils {
 			return img;
 		}
 		private BitmapSource _changeDpi(BitmapSource source, int dpi) {
-			// Assumes 4 bytes per pixel to match the Bgra32 output format. Sources with another
-			// pixel format do not match this stride.
-			int stride = source.PixelWidth * 4;
+			// The pixels keep the source's own format and palette; the stride is a row of that
+			// format rounded up to whole bytes.
+			int stride = (source.PixelWidth * source.Format.BitsPerPixel + 7) / 8;
 			byte[] data = new byte[stride * source.PixelHeight];
 			source.CopyPixels(data, stride, 0);
-			BitmapSource result = BitmapSource.Create(source.PixelWidth, source.PixelHeight, dpi, dpi, PixelFormats.Bgra32, null, data, stride);
+			BitmapSource result = BitmapSource.Create(source.PixelWidth, source.PixelHeight, dpi, dpi, source.Format, source.Palette, data, stride);
 			result.Freeze(); //Similar to _loadFromStream
 			return result;
 		}
@@ -70,7 +70,9 @@ namespace Core.Utils {
 				_bitmapCache.Add(sizeIn96Dpi, null);
 				return null;
 			}
-			BitmapSource bitmap = _loadFromStream(s);
+			BitmapSource bitmap;
+			using(s)
+				bitmap = _loadFromStream(s);
 			if((int)Math.Round(bitmap.DpiX) == _outputDpi) {
 				ret = bitmap;
 			} else {

@@ -96,9 +96,12 @@ namespace Core.Utils {
 			public void ChangeNotifier(object sender, PropertyChangedEventArgs e) {
 				//get current property definition
 				Part childPart;
-				// Property names not being watched are ignored. An empty or null PropertyName,
-				// which means all properties changed, matches nothing and throws on null.
-				if(ChildProperties.TryGetValue(e.PropertyName, out childPart)) {
+				// Property names not being watched are ignored. An empty or null PropertyName
+				// means all properties changed, so every watched child is read again.
+				if(string.IsNullOrEmpty(e.PropertyName)) {
+					foreach(Part part in ChildProperties.Values)
+						part.AssignPartValues(sender, true);
+				} else if(ChildProperties.TryGetValue(e.PropertyName, out childPart)) {
 					childPart.AssignPartValues(sender, true);
 				}
 			}

@@ -12,8 +12,8 @@ namespace Core.Utils {
 		public static string PathToOcx() {
 			// Looks up the in-process server path for a fixed COM class id. An empty string comes
 			// back when it is not registered.
-			RegistryKey clsId = Registry.ClassesRoot.OpenSubKey(@"CLSID\{A5F47C1E-7E6F-4A5C-9449-FD0B5119AA1C}\InProcServer32");
-			return clsId != null ? clsId.GetValue("").ToString() : "";
+			using(RegistryKey clsId = Registry.ClassesRoot.OpenSubKey(@"CLSID\{A5F47C1E-7E6F-4A5C-9449-FD0B5119AA1C}\InProcServer32"))
+				return clsId != null ? clsId.GetValue("", "").ToString() : "";
 		}
 
 		private static IntPtr _moduleHandle;
@@ -50,9 +50,11 @@ namespace Core.Utils {
 		}
 
 		public static ImageSource GetAnalysisImage(string resName) {
-			// GetAnalysisStream can return null, and then img.EndInit fails because there is no
-			// source. OnLoad decodes before the stream is disposed.
+			// GetAnalysisStream returns null when the module cannot be loaded, and then there is no
+			// image. OnLoad decodes before the stream is disposed.
 			using(var stream = GetAnalysisStream(resName)) {
+				if(stream == null)
+					return null;
 				var img = new BitmapImage();
 				img.BeginInit();
 				img.CacheOption = BitmapCacheOption.OnLoad;

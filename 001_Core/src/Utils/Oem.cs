@@ -212,13 +212,15 @@ namespace Core.Utils
 
         /// <summary>
         /// Loads fully with OnLoad and freezes the image, so the stream is not needed afterwards
-        /// and the image can be shared across threads.
+        /// and the image can be shared across threads. Null when the resource stream is missing.
         /// </summary>
         private static ImageSource GetBitmap(string resourceName)
         {
+            var stream = OcxResources.GetAnalysisStream(resourceName);
+            if (stream == null) return null;
             var image = new BitmapImage();
             image.BeginInit();
-            image.StreamSource = OcxResources.GetAnalysisStream(resourceName);
+            image.StreamSource = stream;
             image.CacheOption = BitmapCacheOption.OnLoad;
             image.EndInit();
             image.Freeze();
@@ -234,8 +236,8 @@ namespace Core.Utils
             
             XDocument doc;
             // A null root is allowed below: every lookup then returns its default and IsOemVersion
-            // is false.
-            using (var stream = OcxResources.GetAnalysisStream("OEMXML")) doc = XDocument.Load(stream);
+            // is false. A missing resource stream gives such an empty document.
+            using (var stream = OcxResources.GetAnalysisStream("OEMXML")) doc = stream != null ? XDocument.Load(stream) : new XDocument();
 
             XElement documentRoot = doc.Root;
             // Any id other than "0", including a missing id attribute, marks an OEM build.
@@ -256,10 +258,10 @@ namespace Core.Utils
             LoginHoverBackgroundColor = GetColor(documentRoot, "hover", "background", Color.FromRgb(59, 57, 59));
             LoginHoverFontColor = GetColor(documentRoot, "hover", "font", Color.FromRgb(255, 255, 255));
 
-            // These take the element's "visible" attribute directly, so visible="true" sets
-            // Remove... to true.
-            RemoveCompanyLogo = GetVisible(documentRoot, "company/logo", false);
-            RemoveEula = GetVisible(documentRoot, "product/eula", false);
+            // Remove... is the inverse of the element's "visible" attribute; a missing element or
+            // attribute counts as visible, so nothing is removed.
+            RemoveCompanyLogo = !GetVisible(documentRoot, "company/logo", true);
+            RemoveEula = !GetVisible(documentRoot, "product/eula", true);
 
             int major = 0, minor = 0, build = 0, referenceBuild = 0;
 

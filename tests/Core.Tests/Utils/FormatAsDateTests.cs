@@ -34,6 +34,8 @@ namespace Core.Tests.Utils
         [InlineData(7200000, TimeUnit.MilliSecs, TimeUnit.Minutes, "2:00")]
         [InlineData(-90, TimeUnit.Seconds, TimeUnit.Seconds, "-1:30")]      // a negative time is its magnitude with a sign
         [InlineData(-3725.5, TimeUnit.Seconds, TimeUnit.MilliSecs, "-1:02:05.500")]
+        [InlineData(0.4, TimeUnit.Seconds, TimeUnit.Seconds, "0")]          // zero still shows the display unit
+        [InlineData(0, TimeUnit.Seconds, TimeUnit.MilliSecs, "000")]
         public void Rules(double number, TimeUnit source, TimeUnit display, string expected)
         {
             Assert.Equal(expected, Format(source, display).FormatDate(number));

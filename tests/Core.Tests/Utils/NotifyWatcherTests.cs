@@ -19,6 +19,7 @@ namespace Core.Tests.Utils
         {
             private Leaf _target;
             public Leaf Target { get { return _target; } set { Set(() => Target, ref _target, value); } }
+            public void ReplaceAll(Leaf target) { _target = target; RaisePropertyChanged((string)null); }
         }
 
         [Fact]
@@ -36,6 +37,19 @@ namespace Core.Tests.Utils
             root.Target = null;
 
             Assert.Equal(new object[] { 1, 2, null }, seen);
+        }
+
+        [Fact]
+        public void NullPropertyNameReadsEveryWatchedChildAgain()
+        {
+            var root = new Root { Target = new Leaf() };
+            var seen = new List<object>();
+            var watcher = new NotifyWatcher<Root>(root);
+            watcher.Add(x => x.Target.Value, seen.Add);
+
+            root.ReplaceAll(new Leaf { Value = 5 });
+
+            Assert.Equal(new object[] { 5 }, seen);
         }
 
         [Fact]

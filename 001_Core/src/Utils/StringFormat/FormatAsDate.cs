@@ -125,8 +125,9 @@ namespace Core.Utils.StringFormat
                     }
                 }
 
-                // Leading zero units are skipped, so the first number is not zero-padded.
-                if (b.Length > 0 || intValue > 0)
+                // Leading zero units are skipped, so the first number is not zero-padded; the
+                // display unit itself is always shown, so zero gives "0".
+                if (b.Length > 0 || intValue > 0 || u == DisplayTimeUnit)
                 {
                     if (u == TimeUnit.MilliSecs)
                     {
