@@ -42,21 +42,25 @@ public class SettingsProvider
             String filePath32 = String.Empty;
             Microsoft.Win32.RegistryHive registryHive = Microsoft.Win32.RegistryHive.LocalMachine;
             Microsoft.Win32.RegistryView view64 = Microsoft.Win32.RegistryView.Registry64;
-            Microsoft.Win32.RegistryKey baseKey = Microsoft.Win32.RegistryKey.OpenBaseKey(registryHive, view64);
             // The service entry is looked up in the 64-bit registry view first, then in the 32-bit
-            // view below.
-            baseKey = baseKey.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\ANTserver");
-            if (baseKey != null)
+            // view below. Each key is released once its value is read.
+            using (Microsoft.Win32.RegistryKey hiveKey = Microsoft.Win32.RegistryKey.OpenBaseKey(registryHive, view64))
+            using (Microsoft.Win32.RegistryKey baseKey = hiveKey.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\ANTserver"))
             {
-                filePath = baseKey.GetValue("ImagePath").ToString();
+                if (baseKey != null)
+                {
+                    filePath = baseKey.GetValue("ImagePath").ToString();
+                }
             }
 
             Microsoft.Win32.RegistryView view32 = Microsoft.Win32.RegistryView.Registry32;
-            Microsoft.Win32.RegistryKey baseKey32 = Microsoft.Win32.RegistryKey.OpenBaseKey(registryHive, view32);
-            baseKey32 = baseKey32.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\ANTserver");
-            if (baseKey32 != null)
+            using (Microsoft.Win32.RegistryKey hiveKey32 = Microsoft.Win32.RegistryKey.OpenBaseKey(registryHive, view32))
+            using (Microsoft.Win32.RegistryKey baseKey32 = hiveKey32.OpenSubKey(@"SYSTEM\CurrentControlSet\Services\ANTserver"))
             {
-                filePath32 = baseKey32.GetValue("ImagePath").ToString();
+                if (baseKey32 != null)
+                {
+                    filePath32 = baseKey32.GetValue("ImagePath").ToString();
+                }
             }
 
             // The 64-bit path wins when both exist. Everything after the last backslash is cut off

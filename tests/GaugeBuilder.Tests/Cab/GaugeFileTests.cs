@@ -1,13 +1,18 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
+using System.Windows;
+using System.Xml.Linq;
 using CabLib;
 using Core.Utils;
 using GaugeBuilder.Helpers;
 using GaugeBuilder.Model.Wizard;
+using GaugeBuilder.ViewModel.Converters;
 using Xunit;
 
 namespace GaugeBuilder.Tests.Cab
@@ -140,6 +145,23 @@ namespace GaugeBuilder.Tests.Cab
             Assert.True(completion.Posted.Wait(30000));
             Assert.Null(completion.Args.Error);
             Assert.Equal(0, done);
+        }
+
+        [Fact]
+        public void ConfiguratorBoundsReadWithAPointWhateverTheCulture()
+        {
+            var element = XElement.Parse("<image left=\"12.5\" top=\"7.25\" width=\"40\" height=\"0.5\" />");
+            var read = typeof(ElementConversionStrategyBase).GetMethod("GetBoundsFromElement", BindingFlags.NonPublic | BindingFlags.Static);
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(new Rect(12.5, 7.25, 40, 0.5), read.Invoke(null, new object[] { element }));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Theory]

@@ -93,13 +93,15 @@ namespace GaugeBuilder.Tests.Cab
                 new[] { "horizontal", "vertical", "left", "top" }.Select(name => (string)xml.Attribute(name)));
         }
 
-        [Fact]
-        public void TickScaleXmlFollowsItsNumberFormatIntoEdits()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void TickScaleXmlFollowsItsNumberFormatIntoEdits(bool replaced)
         {
             var model = new TickScaleComponentModel();
-            var format = new FormatDefinition();
-            model.NumberFormatDefinition = format;
-            format.AsTime = true;
+            if (replaced)
+                model.NumberFormatDefinition = new FormatDefinition();
+            model.NumberFormatDefinition.AsTime = true;
 
             Assert.Equal("true", Read(model.GetXml(), "tickscaleformat/format/astime"));
         }

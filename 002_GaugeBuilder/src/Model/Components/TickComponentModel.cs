@@ -59,15 +59,16 @@ namespace GaugeBuilder.Model.Components
             {
                 if (_vertical == string.Empty)
                 {
-                    // Every read while the value is still empty starts another task. Thanks to the
-                    // second empty check inside, the first task to run sets tvCenter and the rest
-                    // find a value and do nothing. A value assigned within the 100 ms is kept.
+                    // Every read while the value is still empty starts another task. The task stores
+                    // tvCenter only if the field is still empty at that moment, in one atomic step,
+                    // so the first task to run sets it and the rest do nothing. A value assigned
+                    // within the 100 ms, or while the task runs, is kept.
                     Task.Factory.StartNew(() =>
                     {
                         Thread.Sleep(SleepInterval);
-                        if (_vertical == string.Empty)
+                        if (ReferenceEquals(Interlocked.CompareExchange(ref _vertical, "tvCenter", string.Empty), string.Empty))
                         {
-                            Vertical = "tvCenter";
+                            RaisePropertyChanged("Vertical");
                         }
                     });
 
@@ -101,9 +102,9 @@ namespace GaugeBuilder.Model.Components
                     Task.Factory.StartNew(() =>
                     {
                         Thread.Sleep(SleepInterval);
-                        if (_horizontal == string.Empty)
+                        if (ReferenceEquals(Interlocked.CompareExchange(ref _horizontal, "thCenter", string.Empty), string.Empty))
                         {
-                            Horizontal = "thCenter";
+                            RaisePropertyChanged("Horizontal");
                         }
                     });
 

@@ -1,7 +1,7 @@
 /*
  * Holds a tick label's alignment to a nearby tick as two strings. While a backing field is still
  * empty, its getter returns a placeholder ("tvDown" or "thRight") and starts a task. After a short
- * sleep, that task sets the centred value if the field is still empty. The setter then raises
+ * sleep, that task sets the centred value if the field is still empty and then raises
  * PropertyChanged, so listeners move from the placeholder to the centred value.
  */
 using System;
@@ -31,13 +31,13 @@ namespace GaugeBuilder.Model.Components
                     // Same issue as in Align to Parent
                     Task.Factory.StartNew(() =>
                     {
-                        // Each read made while the field is empty starts another task; once one of
-                        // them sets the value, the setter's equality check turns the later ones
-                        // into no-ops.
+                        // Each read made while the field is empty starts another task; each stores
+                        // the default only if the field is still empty, in one atomic step, so
+                        // the later ones and a value the user set meanwhile are left alone.
                         System.Threading.Thread.Sleep(SleepInterval);
-                        if (_vertical == string.Empty)
+                        if (ReferenceEquals(System.Threading.Interlocked.CompareExchange(ref _vertical, "tvCenter", string.Empty), string.Empty))
                         {
-                            Vertical = "tvCenter";
+                            RaisePropertyChanged("Vertical");
                         }
                     });
 
@@ -72,9 +72,9 @@ namespace GaugeBuilder.Model.Components
                     Task.Factory.StartNew(() =>
                     {
                         System.Threading.Thread.Sleep(SleepInterval);
-                        if (_horizontal == "")
+                        if (ReferenceEquals(System.Threading.Interlocked.CompareExchange(ref _horizontal, "thCenter", string.Empty), string.Empty))
                         {
-                            Horizontal = "thCenter";
+                            RaisePropertyChanged("Horizontal");
                         }
                     });
 

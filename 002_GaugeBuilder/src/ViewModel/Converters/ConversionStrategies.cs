@@ -37,7 +37,7 @@ namespace GaugeBuilder.ViewModel.Converters
         {
             if (xAttribute == null)
                 return 0;
-            return System.Convert.ToDouble(xAttribute.Value);
+            return System.Convert.ToDouble(xAttribute.Value, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         protected static Rect GetBoundsFromElement(XElement element)
@@ -206,6 +206,11 @@ namespace GaugeBuilder.ViewModel.Converters
 
                 var colorAttr = fontElement.Attribute("color");
                 fontColor = colorAttr != null ? colorAttr.Value : "#000000";
+                // A legacy numeric color is converted to HTML form, as the tick scale does.
+                if (!fontColor.StartsWith("#"))
+                {
+                    fontColor = TickScaleElementConversionStrategy.DelphiColorToHexColor(fontColor);
+                }
 
                 var boldAttr = fontElement.Attribute("bold");
                 // Only the exact lower-case "true" counts, so "True" or "1" reads as false.

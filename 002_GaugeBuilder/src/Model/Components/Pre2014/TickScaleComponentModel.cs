@@ -48,9 +48,10 @@ namespace GaugeBuilder.Model.Components.Pre2014
                 new XAttribute("underline", FontUnderline));
 
             // The base getter creates a FormatDefinition on first read, so a format element is
-            // always saved here. No listener is attached to that format until
-            // NumberFormatDefinition raises a change.
+            // always saved here, and edits inside that first format rebuild it like a later one's.
             tickscaleformat.Add(NumberFormatDefinition.SaveXml("format"));
+            NumberFormatDefinition.PropertyChanged += FormatDefinition_PropertyChanged;
+            _lastNumberFormat = NumberFormatDefinition;
             tickscale.Add(tickscaleformat);
             tickscale.Add(tickscalefont);
 
