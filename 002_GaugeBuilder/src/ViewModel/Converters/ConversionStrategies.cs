@@ -207,10 +207,7 @@ namespace GaugeBuilder.ViewModel.Converters
                 var colorAttr = fontElement.Attribute("color");
                 fontColor = colorAttr != null ? colorAttr.Value : "#000000";
                 // A legacy numeric color is converted to HTML form, as the tick scale does.
-                if (!fontColor.StartsWith("#"))
-                {
-                    fontColor = TickScaleElementConversionStrategy.DelphiColorToHexColor(fontColor);
-                }
+                fontColor = TickScaleElementConversionStrategy.ToHtmlColor(fontColor);
 
                 var boldAttr = fontElement.Attribute("bold");
                 // Only the exact lower-case "true" counts, so "True" or "1" reads as false.

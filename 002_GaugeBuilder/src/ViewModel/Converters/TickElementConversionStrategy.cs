@@ -57,10 +57,7 @@ namespace GaugeBuilder.ViewModel.Converters
                 var fontColorAttribute = fontElement.Attribute("color");
                 fontColor = fontColorAttribute != null ? fontColorAttribute.Value : "#000000";
                 // A legacy numeric color is converted to HTML form, as the tick scale does.
-                if (!fontColor.StartsWith("#"))
-                {
-                    fontColor = TickScaleElementConversionStrategy.DelphiColorToHexColor(fontColor);
-                }
+                fontColor = TickScaleElementConversionStrategy.ToHtmlColor(fontColor);
 
                 var fontBoldAttribute = fontElement.Attribute("bold");
                 // Only the exact lowercase string "true" sets the flag. "True" or "1" read as

@@ -71,12 +71,7 @@ namespace GaugeBuilder.ViewModel.Converters
 
                     var fontColorAttribute = fontElement.Attribute("color");
                     fontColor = fontColorAttribute != null ? fontColorAttribute.Value : "#000000";
-                    // Colors without a leading "#" are treated as legacy numeric color codes and
-                    // converted to HTML form.
-                    if (!fontColor.StartsWith("#"))
-                    {
-                        fontColor = DelphiColorToHexColor(fontColor);
-                    }
+                    fontColor = ToHtmlColor(fontColor);
 
                     var fontBoldAttribute = fontElement.Attribute("bold");
                     fontBold = fontBoldAttribute != null ? fontBoldAttribute.Value == "true" : false;
@@ -134,9 +129,18 @@ namespace GaugeBuilder.ViewModel.Converters
         }
 
         /// <summary>
+        /// Colors without a leading "#" are treated as legacy numeric color codes and converted to
+        /// HTML form; the others are returned as they are.
+        /// </summary>
+        internal static string ToHtmlColor(string color)
+        {
+            return color.StartsWith("#") ? color : DelphiColorToHexColor(color);
+        }
+
+        /// <summary>
         /// Returns the string representation of a delphi color as hex value
         /// </summary>
-        internal static string DelphiColorToHexColor(string stringDelphiColor)
+        private static string DelphiColorToHexColor(string stringDelphiColor)
         {
             System.Drawing.Color color = System.Drawing.Color.Transparent;
             uint delphiColor;
