@@ -71,13 +71,12 @@ namespace Core.Com
             // Type.GetType needs an assembly-qualified name unless the type lives in the calling
             // assembly or mscorlib.
             var type = Type.GetType(fullWpfControlNameSpace);
-            bool namespaceExists = type != null;
-            if (!namespaceExists) throw new InvalidOperationException("No namespace in executing assembly that matches: " + fullWpfControlNameSpace);
+            if (type == null) throw new InvalidOperationException("No namespace in executing assembly that matches: " + fullWpfControlNameSpace);
 
             // The type needs a public parameterless constructor, and a type that is not a
             // FrameworkElement fails this cast with InvalidCastException.
-            var o = (FrameworkElement)Activator.CreateInstance(type);
-            _wrappedControl = o == null ? null : new WrappedDotNetControl(o);
+            var control = (FrameworkElement)Activator.CreateInstance(type);
+            _wrappedControl = control == null ? null : new WrappedDotNetControl(control);
 
             if (_wrappedControl == null) throw new InvalidOperationException("Returned null. Unable to create instance of " + type);
 

@@ -63,7 +63,7 @@ namespace Core.Utils {
 
 			// Requests the pixel size for the output DPI. For example, 16 at 96 DPI with an output
 			// of 144 asks for a 24 pixel image.
-			Stream s = _getBitmapStreamFunc((int)(((double)sizeIn96Dpi / 96d) * _outputDpi));
+			Stream s = _getBitmapStreamFunc((int)((sizeIn96Dpi / 96d) * _outputDpi));
 			if(s == null) {
 				// Null results are cached too, so a missing size is not requested again until
 				// Flush is called.

@@ -54,10 +54,10 @@ namespace Core.Utils {
 		private void DoArg(string arg) {			
 			int qmark = arg.IndexOf('?');
 			if(qmark > -1) {
-				string tail = arg.Substring(0, qmark);
-				DoArg(tail);
-				string head = arg.Substring(qmark + 1);
-				string[] sections = head.Split('&');
+				string path = arg.Substring(0, qmark);
+				DoArg(path);
+				string query = arg.Substring(qmark + 1);
+				string[] sections = query.Split('&');
 				foreach(string section in sections.Where(str => str != "")) {
 					DoArg("-" + section.Trim());
 				}

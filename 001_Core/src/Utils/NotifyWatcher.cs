@@ -53,12 +53,12 @@ namespace Core.Utils {
 			//the chain except the last must be declared as INotifyPropertyChanged, else an exception is thrown. The callback is
 			//assigned to the last Part in the chain.
 			Part parent = root;
-			foreach(MemberExpression member2 in members) {
-				string name = member2.Member.Name;
+			foreach(MemberExpression memberAccess in members) {
+				string name = memberAccess.Member.Name;
 				// Every intermediate link must notify, otherwise changes below it could not be
 				// observed.
 				if(!parent.INotify) {
-					throw new NotSupportedException(String.Format("{0} does not implement INotifyPropertyChanged, so its child properties cannot be watched", member2.Expression.Type.Name));
+					throw new NotSupportedException(String.Format("{0} does not implement INotifyPropertyChanged, so its child properties cannot be watched", memberAccess.Expression.Type.Name));
 				}
 				Part existing;
 				// Parts are shared by name, so watching x.A.B and x.A.C subscribes to A only once.
@@ -67,15 +67,15 @@ namespace Core.Utils {
 					existing = new Part();
 					var param = Expression.Parameter(typeof(object), "input");
 					Expression<Func<object, object>> memberAccessor;
-					if(member2.Type.IsValueType) {
+					if(memberAccess.Type.IsValueType) {
 						//In order to unbox a value type, the runtime expects an implicit cast to the type from object, requiring an added Expression.Convert
 						memberAccessor = Expression.Lambda<Func<object, object>>(
 							Expression.Convert(
-								Expression.Property(Expression.Convert(param, member2.Expression.Type), name), typeof(object)), param);
+								Expression.Property(Expression.Convert(param, memberAccess.Expression.Type), name), typeof(object)), param);
 					} else {
-						memberAccessor = Expression.Lambda<Func<object, object>>(Expression.Property(Expression.Convert(param, member2.Expression.Type), name), param);
+						memberAccessor = Expression.Lambda<Func<object, object>>(Expression.Property(Expression.Convert(param, memberAccess.Expression.Type), name), param);
 					}
-					existing.INotify = typeof(INotifyPropertyChanged).IsAssignableFrom(member2.Type);
+					existing.INotify = typeof(INotifyPropertyChanged).IsAssignableFrom(memberAccess.Type);
 					existing.GetValue = memberAccessor.Compile();
 					// Initialises the new Part from the parent's current value without firing the
 					// callback.

@@ -117,9 +117,8 @@ namespace Core.Utils {
                 return false;
             }
             var ihwd = obj as IHaveWorkingDir;
-            // Casting both sides to object compares references, so a different WorkingDir for the
-            // same path gives false.
-            return ihwd != null && (object)ihwd.WorkingDir == (object)this;
+            // References are compared, so a different WorkingDir for the same path gives false.
+            return ihwd != null && ihwd.WorkingDir == this;
         }
     }
 }

@@ -117,8 +117,8 @@ namespace Core.Utils.StringFormat
                     }
                     else if (u < DisplayTimeUnit)
                     {
-                        double d2 = (t - (intValue - 1)) * timeStepSize[(int)u + 1];
-                        if (Math.Round(d2) < timeStepSize[(int)u + 1])
+                        double remainderInNextUnit = (t - (intValue - 1)) * timeStepSize[(int)u + 1];
+                        if (Math.Round(remainderInNextUnit) < timeStepSize[(int)u + 1])
                         {
                             intValue--;
                         }

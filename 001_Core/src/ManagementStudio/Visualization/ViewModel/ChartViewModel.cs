@@ -4,6 +4,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Core.Com;
 using Core.ManagementStudio.Visualization.Model;
+using Core.ManagementStudio.Visualization.Model.MessageTopics;
 using Core.Utils;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
@@ -106,7 +107,7 @@ namespace Core.ManagementStudio.Visualization.ViewModel {
       get {
         return _removeFromUserChartsCommand ??
                (_removeFromUserChartsCommand = new RelayCommand(() => {
-                 _publisher.Broadcast(new JsonMessage("DisableChart", new DisableChartMessage {ChartId = Model.Id}));
+                 _publisher.Broadcast(new JsonMessage(Events.DisableChart, new DisableChartMessage {ChartId = Model.Id}));
                }, () => Category != null));
       }
     }

@@ -30,8 +30,7 @@ namespace Core.ManagementStudio.Visualization.ViewModel {
 
       // Paths are sent as one JSON array; the command is disabled for null or empty selections.
       AddPluginCommand = new RelayCommand<string[]>(delegate(string[] paths) {
-        var paths2 = JsonConvert.SerializeObject(paths);
-        Publisher.Broadcast(new JsonMessage("AddPlugins", paths2));
+        Publisher.Broadcast(new JsonMessage(Events.AddPlugins, JsonConvert.SerializeObject(paths)));
       },
       delegate(string[] paths) { return paths != null && paths.Length > 0; });
 
@@ -245,28 +244,28 @@ namespace Core.ManagementStudio.Visualization.ViewModel {
       switch (topic) {
         // Once the component is up, the plugin list is requested; the answer comes back as
         // PluginListProvided and triggers a full rebuild.
-        case "ComponentComplete":
-          Publisher.Broadcast(new Message("RequestingPluginList"));
+        case Bootstrap.ComponentComplete:
+          Publisher.Broadcast(new Message(Events.RequestingPluginList));
           break;
-        case "InvalidPluginRejected":
-        case "UpdateChartFailed":
-        case "DeleteCategoryFailed":
-        case "RenameCategoryFailed":
+        case Events.InvalidPluginRejected:
+        case Events.UpdateChartFailed:
+        case Events.DeleteCategoryFailed:
+        case Events.RenameCategoryFailed:
           if (jsonMessage != null) {
             Messenger.Default.Send(jsonMessage, this);
           }
           break;
-        case "PluginListProvided":
+        case Events.PluginListProvided:
           if (jsonMessage != null) {
             _rebuildViewModels(JsonConvert.DeserializeObject<ChartTreeModel>(jsonMessage.Json));
           }
           break;
-        case "PluginDeletionConfirmed":
+        case Events.PluginDeletionConfirmed:
           if (jsonMessage != null) {
             OnPluginDeletionConfirmed(jsonMessage.Json);
           }
           break;
-        case "UpdateChartConfirmed":
+        case Events.UpdateChartConfirmed:
           if (jsonMessage != null) {
             OnUpdateChartConfirmed(jsonMessage.Json);
           }
@@ -280,7 +279,7 @@ namespace Core.ManagementStudio.Visualization.ViewModel {
       public bool IsEnabled { get; set; }
     }
 
-    private void OnUpdateChartConfirmed(string p) {
+    private void OnUpdateChartConfirmed(string json) {
     }
 
     /// <summary>
