@@ -78,10 +78,10 @@ namespace NumberFormatEditor.ViewModel
 			{
 				// The preset lookup ignores case. A format string that matches no preset shows as
 				// Custom, whose format string is null, so Custom never matches.
-				var tmp = DefaultFormats.FirstOrDefault(f => string.Equals(f.FormatString, numberFormat.FormatString, StringComparison.CurrentCultureIgnoreCase));
-				if (tmp != null)
+				var preset = DefaultFormats.FirstOrDefault(f => string.Equals(f.FormatString, numberFormat.FormatString, StringComparison.CurrentCultureIgnoreCase));
+				if (preset != null)
 				{
-					SelectedNumberFormat = tmp;
+					SelectedNumberFormat = preset;
 				}
 				else
 				{
@@ -750,24 +750,24 @@ namespace NumberFormatEditor.ViewModel
 				// Edits are made on a copy of the target's format, so nothing is written back
 				// until OK runs SaveWorkFormat.
 				workNumberFormat = new FormatAsNumber(owner.NumberFormat, true);
-				var tmp = workNumberFormat[partIndex];
-				if (string.IsNullOrEmpty(tmp))
+				var section = workNumberFormat[partIndex];
+				if (string.IsNullOrEmpty(section))
 				{
 					// With no negative section, the positive section is shown with a leading minus
 					// sign. Saving then writes an explicit negative section built from it.
 					if (partIndex == 1)
 					{
 						// If we don't have a format for the negative part, use the positive but prefix a minus sign
-						tmp = workNumberFormat[0];
+						section = workNumberFormat[0];
 						negative = true;
 					}
 					else if (partIndex == 2)
 					{
 						// Use positive format for zero as a fallback
-						tmp = workNumberFormat[0];
+						section = workNumberFormat[0];
 					}
 				}
-				DecodeNumberformatString(tmp);
+				DecodeNumberformatString(section);
 				// The minus sign is added after decoding, because DecodeNumberformatString
 				// overwrites LeadingText.
 				if (negative)
@@ -792,17 +792,17 @@ namespace NumberFormatEditor.ViewModel
 				{
 					return;
 				}
-				var tmp = new FormatAsNumber(owner.NumberFormat, false);
-				tmp[partIndex] = string.Empty;
+				var cleared = new FormatAsNumber(owner.NumberFormat, false);
+				cleared[partIndex] = string.Empty;
 				// When clearing this part leaves no format at all, the selection falls back to the
 				// standard preset, which writes its format string to the target.
-				if (string.IsNullOrEmpty(tmp.FormatString))
+				if (string.IsNullOrEmpty(cleared.FormatString))
 				{
 					owner.SelectedNumberFormat = owner.StandardFormat;
 				}
 				else
 				{
-					owner.NumberFormat.FormatString = tmp.FormatString;
+					owner.NumberFormat.FormatString = cleared.FormatString;
 				}
 			}
 
