@@ -57,7 +57,7 @@ namespace GaugeBuilder
         /// <summary>
         /// Whether a gauge is ready for editing
         /// </summary>
-        private bool _cabFileOpened;
+        private bool _isGaugeReadyForEditing;
 
         /// <summary>
         /// The name of the .cab file currently being edited
@@ -294,15 +294,15 @@ namespace GaugeBuilder
                 if (_openRecentGaugeCommand == null)
                 {
                     _openRecentGaugeCommand = new RelayCommand<string>(
-                        orgc =>
+                        gaugePath =>
                         {
-                            if (orgc == null)
+                            if (gaugePath == null)
                             {
                                 return;
                             }
 
                             isOpening = true;
-                            this.OpenGaugeCommand.Execute(orgc);
+                            this.OpenGaugeCommand.Execute(gaugePath);
                         }
                     );
                 }
@@ -459,15 +459,15 @@ namespace GaugeBuilder
         {
             get
             {
-                return _cabFileOpened;
+                return _isGaugeReadyForEditing;
             }
 
             set
             {
-                if (_cabFileOpened == value)
+                if (_isGaugeReadyForEditing == value)
                     return;
 
-                _cabFileOpened = value;
+                _isGaugeReadyForEditing = value;
                 RaisePropertyChanged("IsGaugeReadyForEditing");
             }
         }
@@ -697,7 +697,7 @@ namespace GaugeBuilder
                 if (_newGaugeCommand == null)
                 {
                     _newGaugeCommand = new RelayCommand<string>(
-                        typename =>
+                        parameter =>
                         {
                             if (CheckFileSaveNeeded())
                             {
@@ -724,13 +724,13 @@ namespace GaugeBuilder
                 if (_openGaugeCommand == null)
                 {
                     _openGaugeCommand = new RelayCommand<string>(
-                        typename =>
+                        filePath =>
                         {
                             if (CheckFileSaveNeeded())
                             {
                                 MainWindow.AfterSave(() =>
                                 {
-                                    if (typename == null)
+                                    if (filePath == null)
                                     {
                                         string cabFilename;
                                         if (CabDialogHelper.OpenDialog(InitialCabDirectory, out cabFilename))
@@ -748,9 +748,9 @@ namespace GaugeBuilder
                                     {
                                         IsGaugeReadyForEditing = false;
                                         IsEnabled = false;
-                                        DoOpenCabFile(typename);
-                                        AddGaugeToRecentList(typename);
-                                        InitialCabDirectory = Path.GetDirectoryName(typename);
+                                        DoOpenCabFile(filePath);
+                                        AddGaugeToRecentList(filePath);
+                                        InitialCabDirectory = Path.GetDirectoryName(filePath);
                                     }
                                 });
                             }
@@ -1180,14 +1180,14 @@ namespace GaugeBuilder
         public static void MoveToHorizontal(ComponentModelWithBounds componentModelWithBounds, string horizontalPosition)
         {
             var rect = ViewModelWithBounds.GetBoundsFrom(MainWindow.MainWindowViewModel.GaugeViewModel);
-            var XPoint = 0;
+            var marginLeft = 0;
             if (componentModelWithBounds is TickValueComponentModel || componentModelWithBounds is TickComponentModel)
             {
                 GaugeComponentViewModel gaugeComponentViewModel = MainWindow.MainWindowViewModel.GaugeViewModel as GaugeComponentViewModel;
                 if (gaugeComponentViewModel != null)
                 {
                     Thickness thickness = gaugeComponentViewModel.MarginBounds;
-                    XPoint = (int)thickness.Left;
+                    marginLeft = (int)thickness.Left;
                 }
             }
 
@@ -1211,7 +1211,7 @@ namespace GaugeBuilder
                 componentModelWithBounds.BoundsLeft = 0;
             }
 
-            componentModelWithBounds.BoundsLeft += XPoint;
+            componentModelWithBounds.BoundsLeft += marginLeft;
         }
 
         /// <summary>
@@ -1220,14 +1220,14 @@ namespace GaugeBuilder
         public static void MoveToVertical(ComponentModelWithBounds componentModelWithBounds, string verticalPosition)
         {
             var rect = ViewModelWithBounds.GetBoundsFrom(MainWindow.MainWindowViewModel.GaugeViewModel);
-            var XPoint = 0;
+            var marginTop = 0;
             if (componentModelWithBounds is TickValueComponentModel || componentModelWithBounds is TickComponentModel)
             {
                 GaugeComponentViewModel gaugeComponentViewModel = MainWindow.MainWindowViewModel.GaugeViewModel as GaugeComponentViewModel;
                 if (gaugeComponentViewModel != null)
                 {
                     Thickness thickness = gaugeComponentViewModel.MarginBounds;
-                    XPoint = (int)thickness.Top;
+                    marginTop = (int)thickness.Top;
                 }
             }
 
@@ -1250,7 +1250,7 @@ namespace GaugeBuilder
                 componentModelWithBounds.BoundsTop = 0;
             }
 
-            componentModelWithBounds.BoundsTop += XPoint;
+            componentModelWithBounds.BoundsTop += marginTop;
         }
         #endregion
 

@@ -14,7 +14,7 @@ namespace GaugeBuilder.Helpers
         /// extension gives an empty extension and fails.
         /// </summary>
         public static readonly List<string> ImageExtensions = new List<string>{ ".JPG", ".BMP", ".PNG" };
-        public static string Filters = "All filePaths (*.*)|*.*|Png filePaths (*.png)|*.png|Jpg filePaths (*.jpg)|*.jpg|Bmp filePaths (*.bmp)|*.bmp";
+        public static string Filters = "All files (*.*)|*.*|Png files (*.png)|*.png|Jpg files (*.jpg)|*.jpg|Bmp files (*.bmp)|*.bmp";
         public static int FilterIndex = 2;
         public static bool IsImage(string absoluteFilePath)
         {

@@ -162,13 +162,13 @@ namespace GaugeBuilder.Helpers
             if (curModel == model)
                 return true;
 
-            var mswps = curModel as GaugeBuilder.ViewModel.Components.ViewModelWithParts;
-            if (mswps == null)
+            var viewModelWithParts = curModel as GaugeBuilder.ViewModel.Components.ViewModelWithParts;
+            if (viewModelWithParts == null)
                 return false;
 
-            for (int i = 0; i < mswps.Parts.Count; i++)
+            for (int i = 0; i < viewModelWithParts.Parts.Count; i++)
             {
-                bool isSubViewModel = IsSubViewModel(mswps.Parts[i], model);
+                bool isSubViewModel = IsSubViewModel(viewModelWithParts.Parts[i], model);
                 if (isSubViewModel)
                     return true;
             }

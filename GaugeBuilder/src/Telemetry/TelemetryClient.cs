@@ -31,21 +31,21 @@ namespace GaugeBuilder.Telemetry
                 // channel.
                 using (TelemetryServiceClient client = new TelemetryServiceClient())
                 {
-                    Report t = new Report();
-                    t.ProductId = DataServiceType.GaugeBuilder;
-                    t.TimeStamp = DateTime.UtcNow;
-                    t.ExceptionLevel = exceptionLevel;
-                    t.ProductVersion = SettingsProvider.GetGaugeBuilderVersion();
+                    Report report = new Report();
+                    report.ProductId = DataServiceType.GaugeBuilder;
+                    report.TimeStamp = DateTime.UtcNow;
+                    report.ExceptionLevel = exceptionLevel;
+                    report.ProductVersion = SettingsProvider.GetGaugeBuilderVersion();
                     // The exception chain is flattened into nested report objects, one per inner
                     // exception.
-                    t.Exception = CollectExceptions(exception);
+                    report.Exception = CollectExceptions(exception);
                     // Each server getter returns null or empty on failure, so a report is still
                     // sent when the server details cannot be read.
-                    t.MelmetixBuild = SettingsProvider.GetAntServerSettingsBuildNumber();
-                    t.MelmetixSerialNumber = SettingsProvider.GetAntServerLicenseSerialNumber();
-                    t.MelmetixType = SettingsProvider.GetAntServerLicenseType();
-                    t.MelmetixVersion = SettingsProvider.GetAntServerLicenseVersion();
-                    client.Log(t);
+                    report.MelmetixBuild = SettingsProvider.GetAntServerSettingsBuildNumber();
+                    report.MelmetixSerialNumber = SettingsProvider.GetAntServerLicenseSerialNumber();
+                    report.MelmetixType = SettingsProvider.GetAntServerLicenseType();
+                    report.MelmetixVersion = SettingsProvider.GetAntServerLicenseVersion();
+                    client.Log(report);
                 }
             }
             catch (Exception)

@@ -123,17 +123,17 @@ namespace GaugeBuilder.Model.Components
             {
                 // Rect is a value type, so Union changes only this local copy; SetBounds then
                 // writes it back.
-                var z = GetBounds();
-                z.Union(bounds);
+                var union = GetBounds();
+                union.Union(bounds);
 
                 var constraints = GetConstraints();
 
                 // The same limits that SetBounds checks, so a union that breaks them leaves the
                 // bounds unchanged without an error.
-                if (z.Left >= constraints.Left && z.Top >= constraints.Top &&
-                    z.Width <= constraints.Width && z.Height <= constraints.Height)
+                if (union.Left >= constraints.Left && union.Top >= constraints.Top &&
+                    union.Width <= constraints.Width && union.Height <= constraints.Height)
                 {
-                    SetBounds(z);
+                    SetBounds(union);
                 }
             }
         }

@@ -32,9 +32,9 @@ namespace GaugeBuilder.Model.Components
         {
             try
             {
-                var assignfrom = Activator.CreateInstance(GetType()) as ComponentModelBase;
-                Assign(this, assignfrom);
-                return assignfrom;
+                var clone = Activator.CreateInstance(GetType()) as ComponentModelBase;
+                Assign(this, clone);
+                return clone;
             }
             catch (Exception e)
             {

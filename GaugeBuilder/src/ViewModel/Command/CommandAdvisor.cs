@@ -88,13 +88,13 @@ namespace GaugeBuilder.ViewModel.Command
         {
             if (_doneList.Count > 0)
             {
-                var i = _doneList[_doneList.Count - 1];
+                var command = _doneList[_doneList.Count - 1];
                 // The command is moved to the undone list before its Undo runs, so a throwing Undo
                 // still leaves it there.
-                if (i != null && _doneList.Remove(i))
+                if (command != null && _doneList.Remove(command))
                 {
-                    _undoneList.Add(i);
-                    i.Undo();
+                    _undoneList.Add(command);
+                    command.Undo();
                 }
             }
             CanUndo = _doneList.Count > 0;
@@ -106,19 +106,19 @@ namespace GaugeBuilder.ViewModel.Command
         {
             if (_undoneList.Count > 0)
             {
-                var i = _undoneList[_undoneList.Count - 1];
-                if (i != null && _undoneList.Remove(i))
+                var command = _undoneList[_undoneList.Count - 1];
+                if (command != null && _undoneList.Remove(command))
                 {
-                    _doneList.Add(i);
-                    i.Do();
+                    _doneList.Add(command);
+                    command.Do();
                 }
             }
             else if (_doneList.Count > 0)
             {
-                var i = _doneList[_doneList.Count - 1];
-                if (i != null)
+                var command = _doneList[_doneList.Count - 1];
+                if (command != null)
                 {
-                    i.Do();
+                    command.Do();
                 }
             }
             CanUndo = _doneList.Count > 0;

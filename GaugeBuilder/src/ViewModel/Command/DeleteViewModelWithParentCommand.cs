@@ -58,20 +58,20 @@ namespace GaugeBuilder.ViewModel.Command
                 ComponentViewModelBase vm = _viewModel as ComponentViewModelBase;
                 if (vm.Parent is ViewModelWithParts)
                 {
-                    int i = _indexInParent;
-                    int u = (vm.Parent as ViewModelWithParts).Parts.Count;
+                    int index = _indexInParent;
+                    int count = (vm.Parent as ViewModelWithParts).Parts.Count;
 
                     // The saved index is used when it is still in range; an index at or past the
                     // count appends. For example, 3 parts and index 1 puts the part back second.
-                    if (i == -1)
+                    if (index == -1)
                     {
                         (vm.Parent as ViewModelWithParts).Parts.Add(vm);
                     }
-                    else if (i < u)
+                    else if (index < count)
                     {
-                        (vm.Parent as ViewModelWithParts).Parts.Insert(i, vm);
+                        (vm.Parent as ViewModelWithParts).Parts.Insert(index, vm);
                     }
-                    else if (i >= u)
+                    else if (index >= count)
                     {
                         (vm.Parent as ViewModelWithParts).Parts.Add(vm);
                     }

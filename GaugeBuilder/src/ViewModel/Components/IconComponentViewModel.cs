@@ -66,9 +66,9 @@ namespace GaugeBuilder.ViewModel.Components
                         // old threshold.
                         return;
                     }
-                    double max = Math.Round(valueStep * i++, 1, MidpointRounding.AwayFromZero);
+                    double threshold = Math.Round(valueStep * i++, 1, MidpointRounding.AwayFromZero);
 
-                    rangePart.Model.Threshold = max;
+                    rangePart.Model.Threshold = threshold;
                 }
             }
         }

@@ -30,11 +30,11 @@ namespace GaugeBuilder.ViewModel.Components
         private const string isVisibleInUI = "IsVisibleInUI";
         private const string isRotateImageVisible = "IsRotateImageVisible";
         /// <summary>
-        /// Preview cycle length in milliseconds; dividing by Fix gives slider units, so 8000 / 1000
-        /// = 8 slider units per cycle.
+        /// Preview cycle length in milliseconds; dividing by MillisecondsPerSliderUnit gives slider
+        /// units, so 8000 / 1000 = 8 slider units per cycle.
         /// </summary>
         private const double CycleTime = 8000;
-        private const double Fix = 1000;
+        private const double MillisecondsPerSliderUnit = 1000;
         private const int SliderStepFrequency = 100;
         public ItemsControl _ItemsControl;
         private ObservableCollection<ImageComponentViewModel> _RotateImageModelList;
@@ -129,7 +129,7 @@ namespace GaugeBuilder.ViewModel.Components
             }
         }
 
-        public double SliderMaxValue { get { return CycleTime / Fix; } }
+        public double SliderMaxValue { get { return CycleTime / MillisecondsPerSliderUnit; } }
 
         public ICommand SliderMouseCommand { get; set; }
 
@@ -158,7 +158,7 @@ namespace GaugeBuilder.ViewModel.Components
 
                 if (!_isPreviewing && StoryboardManager.State == StoryboardState.Paused && IsSelected)
                 {
-                    StoryboardManager.SeekStoryboard(value * Fix);
+                    StoryboardManager.SeekStoryboard(value * MillisecondsPerSliderUnit);
                 }
 
                 // While previewing, a change that differs from the last timer step
@@ -167,7 +167,7 @@ namespace GaugeBuilder.ViewModel.Components
                 if (IsPreviewing && Math.Abs(Math.Abs(value - _sliderPosition) - Math.Abs(_timerSliderOffset)) > 0.0001)
                 {
                     IsPreviewing = false;
-                    StoryboardManager.SeekStoryboard(value * Fix);
+                    StoryboardManager.SeekStoryboard(value * MillisecondsPerSliderUnit);
                 }
 
                 _sliderPosition = value;
@@ -246,7 +246,7 @@ namespace GaugeBuilder.ViewModel.Components
             }
 
             // The storyboard time is converted to slider units, e.g. 4500 ms gives 4.5.
-            var sliderPosition = StoryboardManager.Storyboard.GetCurrentTime().TotalMilliseconds / Fix;
+            var sliderPosition = StoryboardManager.Storyboard.GetCurrentTime().TotalMilliseconds / MillisecondsPerSliderUnit;
 
             // Recording the step before setting lets the setter tell a timer update apart from a
             // user drag.
@@ -354,7 +354,7 @@ namespace GaugeBuilder.ViewModel.Components
             // The border data contexts are refreshed about 100 ms later on the UI thread, which
             // gives the item containers time to be generated first.
             Task.Delay(SliderStepFrequency , CancellationToken.None)
-              .ContinueWith(param0 => UpdateRotationImageContexts(), CancellationToken.None,
+              .ContinueWith(task => UpdateRotationImageContexts(), CancellationToken.None,
                             TaskContinuationOptions.None, uiScheduler);
 
             InjectClonedDataContext();
@@ -551,7 +551,7 @@ namespace GaugeBuilder.ViewModel.Components
 
             // Nudges the first image's bounds so the listeners attached above fire and place the
             // handle right away.
-            RaisePropertyChanged(speedometerImageContext);
+            NudgeBounds(speedometerImageContext);
 
             HideOrShowRotateImage();
         }
@@ -622,9 +622,9 @@ namespace GaugeBuilder.ViewModel.Components
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="args">The <see cref="PropertyChangedEventArgs"/> instance containing the event data.</param>
-        /// <param name="fix">The fix.</param>
-        /// <param name="sm">The sm.</param>
-        private void RotateModelModelPropertyChanged(object sender, PropertyChangedEventArgs args, int fix, ImageComponentViewModel sm)
+        /// <param name="fix">Half the handle's size, from its corner to its centre.</param>
+        /// <param name="centerImage">The first image, whose rotate centre follows the handle.</param>
+        private void RotateModelModelPropertyChanged(object sender, PropertyChangedEventArgs args, int fix, ImageComponentViewModel centerImage)
         {
             var imageComponentModel = sender as ImageComponentModel;
             if (imageComponentModel == null)
@@ -637,25 +637,25 @@ namespace GaugeBuilder.ViewModel.Components
                     // The handle's own centre becomes its middle, and the first image's centre
                     // offset is made relative to that image.
                     imageComponentModel.RotateCenterLeft = imageComponentModel.BoundsLeft + fix;
-                    sm.Model.RotateCenterLeft = imageComponentModel.BoundsLeft - sm.Model.BoundsLeft + fix;
+                    centerImage.Model.RotateCenterLeft = imageComponentModel.BoundsLeft - centerImage.Model.BoundsLeft + fix;
                     break;
                 case boundsTop:
                     imageComponentModel.RotateCenterTop = imageComponentModel.BoundsTop + fix;
-                    sm.Model.RotateCenterTop = imageComponentModel.BoundsTop - sm.Model.BoundsTop + fix;
+                    centerImage.Model.RotateCenterTop = imageComponentModel.BoundsTop - centerImage.Model.BoundsTop + fix;
                     break;
             }
 
             FixRotateCenter();
         }
 
-        private static void RaisePropertyChanged(ImageComponentViewModel sm)
+        private static void NudgeBounds(ImageComponentViewModel centerImage)
         {
             // Each +1/-1 pair raises BoundsLeft and BoundsTop notifications without changing the
             // final values.
-            sm.Model.BoundsLeft = sm.Model.BoundsLeft +  1;
-            sm.Model.BoundsLeft = sm.Model.BoundsLeft - 1;
-            sm.Model.BoundsTop = sm.Model.BoundsTop + 1;
-            sm.Model.BoundsTop = sm.Model.BoundsTop - 1;
+            centerImage.Model.BoundsLeft = centerImage.Model.BoundsLeft +  1;
+            centerImage.Model.BoundsLeft = centerImage.Model.BoundsLeft - 1;
+            centerImage.Model.BoundsTop = centerImage.Model.BoundsTop + 1;
+            centerImage.Model.BoundsTop = centerImage.Model.BoundsTop - 1;
         }
 
         private T FindControl<T>(string name) where T : DependencyObject

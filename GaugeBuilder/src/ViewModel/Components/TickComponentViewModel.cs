@@ -47,10 +47,10 @@ namespace GaugeBuilder.ViewModel.Components
             var left = (int)Math.Round(x);
             var top = (int)Math.Round(y);
 
-            var ioto = Parent as IHaveOffset;
-            if (ioto != null)
+            var parentWithOffset = Parent as IHaveOffset;
+            if (parentWithOffset != null)
             {
-                var offset = ioto.GetOffset();
+                var offset = parentWithOffset.GetOffset();
                 left += (int) offset.X * -1;
                 top += (int) offset.Y * -1;
             }

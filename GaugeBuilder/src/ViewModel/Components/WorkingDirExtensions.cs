@@ -17,13 +17,13 @@ namespace GaugeBuilder.ViewModel.Components
                     return (source as IHaveWorkingDir).WorkingDir;
                 }
 
-                ComponentViewModelBase d = source as ComponentViewModelBase;
-                if (d == null)
+                ComponentViewModelBase component = source as ComponentViewModelBase;
+                if (component == null)
                 {
                     break;
                 }
 
-                source = d.Parent;
+                source = component.Parent;
             }
 
             return null;

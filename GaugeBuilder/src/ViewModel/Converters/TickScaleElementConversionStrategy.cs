@@ -149,10 +149,10 @@ namespace GaugeBuilder.ViewModel.Converters
                 return System.Drawing.ColorTranslator.ToHtml(color);
             }
 
-            // This is the top byte, not a reversed value. For example, 0x80000005 gives 0x80.
-            uint reversed = (delphiColor >> 24) & 0xFF;
+            // For example, 0x80000005 gives 0x80.
+            uint topByte = (delphiColor >> 24) & 0xFF;
 
-            switch (reversed)
+            switch (topByte)
             {
                 case 0x01:
                 case 0xFF:

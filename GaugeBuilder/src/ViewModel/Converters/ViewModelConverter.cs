@@ -30,12 +30,12 @@ namespace GaugeBuilder.ViewModel.Converters
 
 				foreach (var childElement in childElements)
 				{
-					var ViewModelChild = ConvertXElement(workingDir, childElement);
+					var childViewModel = ConvertXElement(workingDir, childElement);
 					// Elements that yield no view model are skipped instead of being added as null
 					// parts.
-					if (ViewModelChild != null)
+					if (childViewModel != null)
 					{
-						(viewModel as ViewModelWithParts).AddPart(ViewModelChild);
+						(viewModel as ViewModelWithParts).AddPart(childViewModel);
 					}
 				}
 			}
@@ -43,10 +43,10 @@ namespace GaugeBuilder.ViewModel.Converters
 
 		public ComponentViewModelBase ConvertXElement(WorkingDir workingDir, XElement element)
 		{
-			var ViewModel = _SelectStrategy(element);
-			if (ViewModel != null)
+			var strategy = _SelectStrategy(element);
+			if (strategy != null)
 			{
-				return ViewModel.Convert(workingDir);
+				return strategy.Convert(workingDir);
 			}
 			return null;
 		}

@@ -179,25 +179,25 @@ namespace GaugeBuilder.ViewModel.DragDrop
                     // to 300. The offset is then 200.
                     var offsetPanels = new Point(x / 2, y / 2);
 
-                    var containerViewModel = Components.ViewModelWithBounds.GetBoundsFrom(itemspanel.DataContext);
-                    var containerwidth = containerViewModel.Width * GaugeBuilderDragDropManager.ZoomValue;
-                    var containerheight = containerViewModel.Height * GaugeBuilderDragDropManager.ZoomValue;
-                    var offsetContaner = new Point(containerwidth / 2, containerheight / 2);
+                    var containerBounds = Components.ViewModelWithBounds.GetBoundsFrom(itemspanel.DataContext);
+                    var containerwidth = containerBounds.Width * GaugeBuilderDragDropManager.ZoomValue;
+                    var containerheight = containerBounds.Height * GaugeBuilderDragDropManager.ZoomValue;
+                    var offsetContainer = new Point(containerwidth / 2, containerheight / 2);
 
-                    var finalOffset = new Point(offsetPanels.X - offsetContaner.X, offsetPanels.Y - offsetContaner.Y);
+                    var finalOffset = new Point(offsetPanels.X - offsetContainer.X, offsetPanels.Y - offsetContainer.Y);
 
                     // Scroll offsets are added back before dividing by zoom, because the offset
                     // was computed in zoomed pixels.
                     myPoint = new Point((dropPoint.X - finalOffset.X + GaugeBuilderDragDropManager.ScrollViewHorizontalOffset) / GaugeBuilderDragDropManager.ZoomValue, (dropPoint.Y - finalOffset.Y + GaugeBuilderDragDropManager.ScrollViewVerticalOffset) / GaugeBuilderDragDropManager.ZoomValue);
 
-                    var newViewModel = itemspanel.DataContext as Components.GaugeComponentViewModel;
+                    var gaugeViewModel = itemspanel.DataContext as Components.GaugeComponentViewModel;
 
-                    if (newViewModel != null)
+                    if (gaugeViewModel != null)
                     {
                         // Only half of each margin is applied, because Left and Right shifts are
                         // each halved.
-                        myPoint.X = (myPoint.X - (newViewModel.MarginBounds.Left) / 2) + ((newViewModel.MarginBounds.Right) / 2);
-                        myPoint.Y = (myPoint.Y - (newViewModel.MarginBounds.Top) / 2) + ((newViewModel.MarginBounds.Bottom) / 2);
+                        myPoint.X = (myPoint.X - (gaugeViewModel.MarginBounds.Left) / 2) + ((gaugeViewModel.MarginBounds.Right) / 2);
+                        myPoint.Y = (myPoint.Y - (gaugeViewModel.MarginBounds.Top) / 2) + ((gaugeViewModel.MarginBounds.Bottom) / 2);
                     }
 
                     if (toDrop is TextBlock)

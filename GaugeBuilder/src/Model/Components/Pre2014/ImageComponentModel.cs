@@ -117,16 +117,16 @@ namespace GaugeBuilder.Model.Components.Pre2014
             if (HasRotation)
             {
                 // make rotate xml element
-                var rotateCentetXmlElem = new XElement("center");
-                rotateCentetXmlElem.Add(new XAttribute("left", RotateCenterLeft));
-                rotateCentetXmlElem.Add(new XAttribute("top", RotateCenterTop));
+                var rotateCenterXmlElem = new XElement("center");
+                rotateCenterXmlElem.Add(new XAttribute("left", RotateCenterLeft));
+                rotateCenterXmlElem.Add(new XAttribute("top", RotateCenterTop));
 
                 var rotateSpanXmlElem = new XElement("span");
                 rotateSpanXmlElem.Add(new XAttribute("minangle", RotateSpanMinAngle));
                 rotateSpanXmlElem.Add(new XAttribute("maxangle", RotateSpanMaxAngle));
 
                 var rotateXmlElem = new XElement("rotate");
-                rotateXmlElem.Add(rotateCentetXmlElem);
+                rotateXmlElem.Add(rotateCenterXmlElem);
                 rotateXmlElem.Add(rotateSpanXmlElem);
 
                 GetXml().Add(rotateXmlElem);

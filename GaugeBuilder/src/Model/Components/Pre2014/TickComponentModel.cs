@@ -18,15 +18,15 @@ namespace GaugeBuilder.Model.Components.Pre2014
         /// </summary>
         public TickComponentModel()
         {
-            var tickcomponnet = new XElement("tick");
+            var tick = new XElement("tick");
 
-            tickcomponnet.Add(new XAttribute("vertical", Vertical));
-            tickcomponnet.Add(new XAttribute("horizontal", Horizontal));
-            tickcomponnet.Add(new XAttribute("left", FixedBoundsLeft(Horizontal, BoundsLeft, BoundsWidth)));
-            tickcomponnet.Add(new XAttribute("top", FixedBoundsTop(Vertical, BoundsTop, BoundsHeight)));
-            tickcomponnet.Add(new XAttribute("position", Position));
+            tick.Add(new XAttribute("vertical", Vertical));
+            tick.Add(new XAttribute("horizontal", Horizontal));
+            tick.Add(new XAttribute("left", FixedBoundsLeft(Horizontal, BoundsLeft, BoundsWidth)));
+            tick.Add(new XAttribute("top", FixedBoundsTop(Vertical, BoundsTop, BoundsHeight)));
+            tick.Add(new XAttribute("position", Position));
 
-            SetXml(tickcomponnet);
+            SetXml(tick);
 
             PropertyChanged += XmlComponentViewModel_PropertyChanged;
         }
