@@ -64,15 +64,13 @@ namespace GaugeBuilder.Telemetry
             if (exception == null)
                 return null;
 
-            ReportException t = new ReportException()
+            return new ReportException()
             {
                 ExceptionMessage = exception.Message,
                 ExceptionType = exception.GetType().ToString(),
                 ExceptionStackTrace = exception.StackTrace,
                 InnerReportException = CollectExceptions(exception.InnerException),
             };
-
-            return t;
         }
     }
 }

@@ -233,8 +233,7 @@ namespace GaugeBuilder.ViewModel.Components
                 // again from the model's font colour on every get.
                 if (_colorPickerColor == Colors.Transparent && Model != null)
                 {
-                    var colorPickerColor = (Color)ColorConverter.ConvertFromString(Model.FontColor);
-                    _colorPickerColor = colorPickerColor;
+                    _colorPickerColor = (Color)ColorConverter.ConvertFromString(Model.FontColor);
                 }
                 return _colorPickerColor;
             }
@@ -343,13 +342,13 @@ namespace GaugeBuilder.ViewModel.Components
             FontChooser fontChooser = new FontChooser();
             fontChooser.Owner = Application.Current.MainWindow;
             fontChooser.Icon = Application.Current.MainWindow.Icon;
-            fontChooser.SetPropertiesFromObject((DependencyObject)textBox);
+            fontChooser.SetPropertiesFromObject(textBox);
             fontChooser.PreviewSampleText = this.Model.Name;
             // ShowDialog returns a nullable bool, and only a true result sends the font update to
             // the group.
             if (fontChooser.ShowDialog().Value)
             {
-                fontChooser.ApplyPropertiesToObject((DependencyObject)textBox);
+                fontChooser.ApplyPropertiesToObject(textBox);
                 // The decorations are frozen before the underline check reads them.
                 textBox.TextDecorations.Freeze();
                 var fontUpdatedMessage = new FontUpdatedMessage(Model.SharedFontGroupID)

@@ -18,8 +18,7 @@ namespace GaugeBuilder.ViewModel.Converters
 				// from one thread.
 				if (_xmlConverter == null)
 				{
-					var Converter = new ViewModelConverter();
-					_xmlConverter = Converter;
+					_xmlConverter = new ViewModelConverter();
 				}
 
 				return _xmlConverter;

@@ -144,7 +144,7 @@ namespace GaugeBuilder.ViewModel.DragDrop
         [System.CLSCompliant(false)]
         protected object _ExtractElement(IDataObject obj)
         {
-            return obj.GetData(DragSourceAdvisorBase.DataObjectName) as object;
+            return obj.GetData(DragSourceAdvisorBase.DataObjectName);
         }
 
         public bool IsValidDataObject(IDataObject obj)
@@ -169,9 +169,8 @@ namespace GaugeBuilder.ViewModel.DragDrop
                 var itemspanel = VisualTreeTypeHelper.FindVisualChild<ItemsControl>(ui);
                 if (itemspanel != null && ui != null)
                 {
-                    var internalUI = ui;
-                    var x = internalUI.ActualWidth + GaugeBuilderDragDropManager.ScrollViewMaxWidth;
-                    var y = internalUI.ActualHeight + GaugeBuilderDragDropManager.ScrollViewMaxHeight;
+                    var x = ui.ActualWidth + GaugeBuilderDragDropManager.ScrollViewMaxWidth;
+                    var y = ui.ActualHeight + GaugeBuilderDragDropManager.ScrollViewMaxHeight;
 
                     // Half of the panel size plus scroll extent, minus half of the zoomed
                     // container size, gives the centering offset. For example, a panel of 800 plus

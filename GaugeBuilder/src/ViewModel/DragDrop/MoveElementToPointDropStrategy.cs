@@ -38,29 +38,26 @@ namespace GaugeBuilder.ViewModel.DragDrop
             {
                 // The rendered size is captured before moving, so ticks and tick values keep their
                 // element dimensions.
-                tick.ElementWidth = (double)_droppedElement.ActualWidth;
-                tick.ElementHeight = (double)_droppedElement.ActualHeight;
+                tick.ElementWidth = _droppedElement.ActualWidth;
+                tick.ElementHeight = _droppedElement.ActualHeight;
             }
             else if (tickValue != null)
             {
-                tickValue.ElementWidth = (double)_droppedElement.ActualWidth;
-                tickValue.ElementHeight = (double)_droppedElement.ActualHeight;
+                tickValue.ElementWidth = _droppedElement.ActualWidth;
+                tickValue.ElementHeight = _droppedElement.ActualHeight;
             }
 
-            // The point is rounded to whole units. The offset added below is always zero.
-            Point roundedPoint = new Point(Math.Round((double)dropPoint.X), Math.Round((double)dropPoint.Y));
+            // The point is rounded to whole units.
+            Point roundedPoint = new Point(Math.Round(dropPoint.X), Math.Round(dropPoint.Y));
             if (_dropped is GaugeBuilder.Model.Components.IHaveOffset)
             {
                 var rawoffset = (_dropped as GaugeBuilder.Model.Components.IHaveOffset).GetOffset();
             }
 
-            Vector rawoffset2 = new Vector(0, 0);
-            roundedPoint.Offset(rawoffset2.X, rawoffset2.Y);
             // The command is registered with the command advisor before it runs, so it can be
             // undone.
             MoveViewModelWithBoundsCommand moveCommand = new MoveViewModelWithBoundsCommand(_dropped, roundedPoint);
-            CommandAdvisor cmdAdvisor = CommandAdvisor.Default;
-            cmdAdvisor.Add(moveCommand);
+            CommandAdvisor.Default.Add(moveCommand);
             moveCommand.Do();
         }
 
