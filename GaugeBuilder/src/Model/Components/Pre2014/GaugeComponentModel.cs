@@ -11,7 +11,7 @@ using System.Xml.Linq;
 
 namespace GaugeBuilder.Model.Components.Pre2014
 {
-    public sealed class GaugeComponentModel : Components.GaugeComponentModel, IHaveXml
+    public sealed class GaugeComponentModel : Components.GaugeComponentModel, Xml.Interfaces.IHaveXml
     {
         #region Fields
 

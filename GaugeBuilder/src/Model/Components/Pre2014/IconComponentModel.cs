@@ -7,7 +7,7 @@ using System.Xml.Linq;
 
 namespace GaugeBuilder.Model.Components.Pre2014
 {
-    public sealed class IconComponentModel : Components.IconComponentModel, IHaveXml
+    public sealed class IconComponentModel : Components.IconComponentModel, Xml.Interfaces.IHaveXml
     {
         #region Fields
         private XElement _xmlElement;

@@ -12,7 +12,7 @@ using GaugeBuilder.Helpers;
 
 namespace GaugeBuilder.Model.Components.Pre2014
 {
-    public sealed class ImageComponentModel : Components.ImageComponentModel, IHaveXml
+    public sealed class ImageComponentModel : Components.ImageComponentModel, Xml.Interfaces.IHaveXml
     {
         #region Fields
         private XElement _xmlElement;

@@ -9,7 +9,7 @@ using System.Xml.Linq;
 
 namespace GaugeBuilder.Model.Components.Pre2014
 {
-    public sealed class RangeComponentModel : Components.RangeComponentModel, IHaveXml
+    public sealed class RangeComponentModel : Components.RangeComponentModel, Xml.Interfaces.IHaveXml
     {
         #region Fields
         XElement _xmlElement;

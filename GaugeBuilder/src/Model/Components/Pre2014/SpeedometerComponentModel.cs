@@ -7,7 +7,7 @@ using System.Xml.Linq;
 
 namespace GaugeBuilder.Model.Components.Pre2014
 {
-    public sealed class SpeedometerComponentModel : Components.SpeedometerComponentModel, IHaveXml
+    public sealed class SpeedometerComponentModel : Components.SpeedometerComponentModel, Xml.Interfaces.IHaveXml
     {
         #region Fields
         XElement _xmlElement;
