@@ -102,7 +102,7 @@ namespace GaugeBuilder.Helpers
 
         public static void DeleteTemporaryFiles()
         {
-            var tempFolder = Path.Combine(Path.GetTempPath(), "MelmetixGaugeBuilder");
+            var tempFolder = Path.Combine(Path.GetTempPath(), FileHelper.GaugeBuilderDirName);
             if (Directory.Exists(tempFolder))
             {
                 DeleteDirectory(tempFolder);

@@ -94,11 +94,11 @@ namespace GaugeBuilder.Helpers
                     element.ReplaceNodes(orderedSubElements);
                 }
 
-                xml.Save(workingDir.Combine("Configurator.xml"));
+                xml.Save(workingDir.Combine(ConfigFileName));
                 {
-                    if (File.Exists(workingDir.Combine("Configurator.xml")))
+                    if (File.Exists(workingDir.Combine(ConfigFileName)))
                     {
-                        string[] item = { workingDir.Combine("Configurator.xml"), "Configurator.xml" };
+                        string[] item = { workingDir.Combine(ConfigFileName), ConfigFileName };
                         fileList.Add(item);
 
                         // Each distinct source image is copied in once, named by the MD5 of its

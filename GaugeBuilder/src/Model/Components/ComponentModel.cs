@@ -271,7 +271,7 @@ namespace GaugeBuilder.Model.Components
         public ComponentModelWithFont()
         {
             // Default value
-            SharedFontGroupID = -1;
+            SharedFontGroupID = DefaultSharedFontGroupID;
 
             // Messenger
             Messenger.Default.Register<FontUpdatedMessage>(this, FontUpdatedMessageReceived);
@@ -440,7 +440,7 @@ namespace GaugeBuilder.Model.Components
             {
                 // A component in group 2 ignores a message for group 5, while a component in group
                 // -1 accepts both. A null colour leaves the current colour in place.
-                if (SharedFontGroupID != -1 && msg.SharedFontGroupID != SharedFontGroupID)
+                if (SharedFontGroupID != DefaultSharedFontGroupID && msg.SharedFontGroupID != SharedFontGroupID)
                 {
                     return;
                 }
@@ -457,7 +457,7 @@ namespace GaugeBuilder.Model.Components
         {
             if (msg != null)
             {
-                if (SharedFontGroupID != -1 && msg.SharedFontGroupID != SharedFontGroupID)
+                if (SharedFontGroupID != DefaultSharedFontGroupID && msg.SharedFontGroupID != SharedFontGroupID)
                 {
                     return;
                 }

@@ -8,6 +8,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using GaugeBuilder.Helpers.Constants;
 
 namespace GaugeBuilder.Model.Components
 {
@@ -66,7 +67,7 @@ namespace GaugeBuilder.Model.Components
                     Task.Factory.StartNew(() =>
                     {
                         Thread.Sleep(SleepInterval);
-                        if (ReferenceEquals(Interlocked.CompareExchange(ref _vertical, "tvCenter", string.Empty), string.Empty))
+                        if (ReferenceEquals(Interlocked.CompareExchange(ref _vertical, TextGrowthVerticalAlignment.Center, string.Empty), string.Empty))
                         {
                             RaisePropertyChanged("Vertical");
                         }
@@ -74,7 +75,7 @@ namespace GaugeBuilder.Model.Components
 
                     // Reported only until a value is stored, so a reader sees tvDown first and
                     // tvCenter after the task runs.
-                    return "tvDown";
+                    return TextGrowthVerticalAlignment.Down;
                 }
 
                 return _vertical;
@@ -102,14 +103,14 @@ namespace GaugeBuilder.Model.Components
                     Task.Factory.StartNew(() =>
                     {
                         Thread.Sleep(SleepInterval);
-                        if (ReferenceEquals(Interlocked.CompareExchange(ref _horizontal, "thCenter", string.Empty), string.Empty))
+                        if (ReferenceEquals(Interlocked.CompareExchange(ref _horizontal, TextGrowthHorizontalAlignment.Center, string.Empty), string.Empty))
                         {
                             RaisePropertyChanged("Horizontal");
                         }
                     });
 
                     // Same scheme as Vertical: thRight at first, thCenter after the delay.
-                    return "thRight";
+                    return TextGrowthHorizontalAlignment.Right;
                 }
 
                 return _horizontal;

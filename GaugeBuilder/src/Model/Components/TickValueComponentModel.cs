@@ -7,6 +7,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Windows;
+using GaugeBuilder.Helpers.Constants;
 
 namespace GaugeBuilder.Model.Components
 {
@@ -35,13 +36,13 @@ namespace GaugeBuilder.Model.Components
                         // the default only if the field is still empty, in one atomic step, so
                         // the later ones and a value the user set meanwhile are left alone.
                         System.Threading.Thread.Sleep(SleepInterval);
-                        if (ReferenceEquals(System.Threading.Interlocked.CompareExchange(ref _vertical, "tvCenter", string.Empty), string.Empty))
+                        if (ReferenceEquals(System.Threading.Interlocked.CompareExchange(ref _vertical, TextGrowthVerticalAlignment.Center, string.Empty), string.Empty))
                         {
                             RaisePropertyChanged("Vertical");
                         }
                     });
 
-                    return "tvDown";
+                    return TextGrowthVerticalAlignment.Down;
                 }
                 else
                 {
@@ -72,13 +73,13 @@ namespace GaugeBuilder.Model.Components
                     Task.Factory.StartNew(() =>
                     {
                         System.Threading.Thread.Sleep(SleepInterval);
-                        if (ReferenceEquals(System.Threading.Interlocked.CompareExchange(ref _horizontal, "thCenter", string.Empty), string.Empty))
+                        if (ReferenceEquals(System.Threading.Interlocked.CompareExchange(ref _horizontal, TextGrowthHorizontalAlignment.Center, string.Empty), string.Empty))
                         {
                             RaisePropertyChanged("Horizontal");
                         }
                     });
 
-                    return "thRight"; // This is the first value shown :(
+                    return TextGrowthHorizontalAlignment.Right; // This is the first value shown :(
                 }
                 else
                 {

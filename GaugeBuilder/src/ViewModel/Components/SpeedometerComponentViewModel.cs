@@ -184,7 +184,7 @@ namespace GaugeBuilder.ViewModel.Components
         {
             _timer = new DispatcherTimer
             {
-                Interval = TimeSpan.FromMilliseconds(100)
+                Interval = TimeSpan.FromMilliseconds(SliderStepFrequency)
             };
             _timer.Tick += TimerOnTick;
             _timer.IsEnabled = IsPreviewing;

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using GaugeBuilder.Model.Components;
+using GaugeBuilder.Helpers.Constants;
 
 namespace GaugeBuilder.ViewModel.Components
 {
@@ -26,17 +27,17 @@ namespace GaugeBuilder.ViewModel.Components
         {
             // thLeft shifts by the full width, thRight by none, and any other value by half. For
             // example, a width of 40 gives 40, 0 or 20.
-            var horizontalOffsetFix = Model.Horizontal == "thLeft"
+            var horizontalOffsetFix = Model.Horizontal == TextGrowthHorizontalAlignment.Left
                                     ? 1
-                                    : Model.Horizontal == "thRight"
+                                    : Model.Horizontal == TextGrowthHorizontalAlignment.Right
                                     ? 0
                                     : 0.5;
 
             var x = ElementWidth * horizontalOffsetFix;
 
-            var verticalOffsetFix = Model.Vertical == "tvUp"
+            var verticalOffsetFix = Model.Vertical == TextGrowthVerticalAlignment.Up
                                   ? 1
-                                  : Model.Vertical == "tvDown"
+                                  : Model.Vertical == TextGrowthVerticalAlignment.Down
                                   ? 0
                                   : 0.5;
 

@@ -1,6 +1,7 @@
 using GaugeBuilder.Model.Components;
 using System;
 using System.Windows;
+using GaugeBuilder.Helpers.Constants;
 
 namespace GaugeBuilder.ViewModel.Components
 {
@@ -25,11 +26,11 @@ namespace GaugeBuilder.ViewModel.Components
         {
             // Anchoring: "thLeft" shifts by the full width, "thRight" by none, and any other value
             // by half. Width 40 and centre anchor give 20.
-            var horAdjust = this.Model.Horizontal == "thLeft" ? 1 : this.Model.Horizontal == "thRight" ? 0 : 0.5;
+            var horAdjust = this.Model.Horizontal == TextGrowthHorizontalAlignment.Left ? 1 : this.Model.Horizontal == TextGrowthHorizontalAlignment.Right ? 0 : 0.5;
             var horOffset = this.ElementWidth * horAdjust;
             // Vertical works the same way: "tvUp" gives the full height, "tvDown" none, and
             // anything else half.
-            var verAdjust = this.Model.Vertical == "tvUp" ? 1 : this.Model.Vertical == "tvDown" ? 0 : 0.5;
+            var verAdjust = this.Model.Vertical == TextGrowthVerticalAlignment.Up ? 1 : this.Model.Vertical == TextGrowthVerticalAlignment.Down ? 0 : 0.5;
             var verOffset = this.ElementHeight * verAdjust;
             var convertedHorOffset = (int)Math.Round(horOffset);
             var convertedVerOffset = (int)Math.Round(verOffset);

@@ -10,6 +10,7 @@ namespace GaugeBuilder.ViewModel.Converters
     using System.Windows;
     using System.Xml.Linq;
     using Core.Utils;
+    using GaugeBuilder.Helpers.Constants;
 
     /// <summary>
     /// Represents an XML-to-<see cref="ComponentViewModelBase"/> conversion strategy.
@@ -181,10 +182,10 @@ namespace GaugeBuilder.ViewModel.Converters
         public override ComponentViewModelBase Convert(WorkingDir workingDir)
         {
             var verticalAttribute = Element.Attribute("vertical");
-            var vertical = (verticalAttribute != null) ? verticalAttribute.Value : "tvCenter";
+            var vertical = (verticalAttribute != null) ? verticalAttribute.Value : TextGrowthVerticalAlignment.Center;
 
             var horizontalAttribute = Element.Attribute("horizontal");
-            var horizontal = (horizontalAttribute != null) ? horizontalAttribute.Value : "thLeft";
+            var horizontal = (horizontalAttribute != null) ? horizontalAttribute.Value : TextGrowthHorizontalAlignment.Left;
 
             var fontName = "Arial";
             var fontSize = 12.0;

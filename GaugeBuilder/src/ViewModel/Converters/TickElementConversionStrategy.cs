@@ -4,6 +4,7 @@ namespace GaugeBuilder.ViewModel.Converters
     using Core.Utils;
     using static GaugeBuilder.MainWindow;
     using ViewModel.Components;
+    using GaugeBuilder.Helpers.Constants;
 
     /// <summary>
     /// Builds a tick view model from a stored tick element. Font settings come from the sibling
@@ -28,10 +29,10 @@ namespace GaugeBuilder.ViewModel.Converters
             int position = positionAttribute != null ? System.Convert.ToInt32(positionAttribute.Value) : 0;
 
             XAttribute verticalAttribute = Element.Attribute("vertical");
-            string vertical = verticalAttribute != null ? verticalAttribute.Value : "tvCenter";
+            string vertical = verticalAttribute != null ? verticalAttribute.Value : TextGrowthVerticalAlignment.Center;
 
             XAttribute horizontalAttribute = Element.Attribute("horizontal");
-            string horizontal = horizontalAttribute != null ? horizontalAttribute.Value : "thLeft";
+            string horizontal = horizontalAttribute != null ? horizontalAttribute.Value : TextGrowthHorizontalAlignment.Left;
 
             //-- Load Font --//
             string fontName = "Arial";

@@ -30,7 +30,7 @@ namespace GaugeBuilder.ViewModel.Converters
                 XAttribute idAttr = Element.Attribute("id");
                 // A missing id becomes -1. Unlike the font flags, the hide flags go through
                 // Convert.ToBoolean, so "True" and "true" both work and any other text throws.
-                int id = idAttr != null ? System.Convert.ToInt32(idAttr.Value) : -1;
+                int id = idAttr != null ? System.Convert.ToInt32(idAttr.Value) : DefaultID;
 
                 XAttribute nameAttr = Element.Attribute("name");
                 string name = nameAttr != null ? nameAttr.Value : "Scale";

@@ -57,7 +57,7 @@ namespace GaugeBuilder.ViewModel.Converters
 		/// </summary>
 		public ComponentViewModelBase Convert(WorkingDir workingDir)
 		{
-			var fileName = workingDir.Combine("Configurator.xml");
+			var fileName = workingDir.Combine(FileHelper.DefaultConfigFileName);
 			if (File.Exists(fileName))
 			{
 				var doc = XDocument.Load(fileName);

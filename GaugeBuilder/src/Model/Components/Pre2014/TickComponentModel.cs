@@ -6,6 +6,7 @@
  */
 using System.ComponentModel;
 using System.Xml.Linq;
+using GaugeBuilder.Helpers.Constants;
 
 namespace GaugeBuilder.Model.Components.Pre2014
 {
@@ -74,7 +75,7 @@ namespace GaugeBuilder.Model.Components.Pre2014
         /// </summary>
         private int FixedBoundsLeft(string horizontal, int valueLeft, int valueWidth)
         {
-            var boundsHorizontal = horizontal == "thLeft" ? 1.0 : horizontal == "thRight" ? 0.0 : 0.5;
+            var boundsHorizontal = horizontal == TextGrowthHorizontalAlignment.Left ? 1.0 : horizontal == TextGrowthHorizontalAlignment.Right ? 0.0 : 0.5;
             var ihorizontal = valueWidth * boundsHorizontal;
             return valueLeft + (int)ihorizontal;
         }
@@ -90,7 +91,7 @@ namespace GaugeBuilder.Model.Components.Pre2014
         /// </summary>
         private int FixedBoundsTop(string vertical, int valueTop, int valueHeight)
         {
-            var boundsVertical = vertical == "tvUp" ? 1.0 : vertical == "tvDown" ? 0.0 : 0.5;
+            var boundsVertical = vertical == TextGrowthVerticalAlignment.Up ? 1.0 : vertical == TextGrowthVerticalAlignment.Down ? 0.0 : 0.5;
             var ivertical = valueHeight * boundsVertical;
             return valueTop + (int)ivertical;
         }
